@@ -1,0 +1,59 @@
+using UnityEngine;
+
+public class MainUI : MonoBehaviour
+{
+	public static MainUI instObj;
+
+	public GameObject btn_sign;
+
+	private void Start()
+	{
+		UIEventListener.Get(btn_sign).onClick = new UIEventListener.VoidDelegate(OnDaySignClick);
+        // The sign-in guide step appears only at exactly level 8, after a first win, and while
+        // connected.
+        if ((int)UserModel.level == 8 && GameController.isFirstWin && ClientSocket.inst.Connected)
+		{
+			Assets.Scripts.com.tortaren.app.guide.GuideController.ShowOtherGuideStep(8, 1, btn_sign.transform.localPosition, 120, 120);
+			GameObject guide = GameObject.Find("gui/Newguide");
+			// This assumes the guide object and its stage8-1 child exist once ShowOtherGuideStep
+			// has run.
+			GameObject noeContainer = guide.transform.Find("StagePanel").transform.Find("stage8-1").gameObject;
+			UIEventListener.Get(noeContainer).onClick = new UIEventListener.VoidDelegate(OnDaySign);
+		}
+        // Sign-in stays hidden below level 8.
+        if ((int)UserModel.level < 8)
+		{
+			btn_sign.SetActive(false);
+		}
+		else
+		{
+			btn_sign.SetActive(true);
+		}
+		if (LogicController.instObj != null)
+		{
+			LogicController.instObj.initButtonPositon();
+		}
+	}
+
+	private void Update()
+	{
+	}
+
+	public void OnDaySignClick(GameObject button)
+	{
+		MusicManager.instObj.PlaySound("sound/button", true);
+		if (!ResourceManager.inst.IsInstantiate("gui/Sign"))
+		{
+			ResourceManager.inst.InstantiatePrefab("gui/Sign", transform.parent, null);
+		}
+	}
+
+	public void OnDaySign(GameObject button)
+	{
+		MusicManager.instObj.PlaySound("sound/button", true);
+		if (!ResourceManager.inst.IsInstantiate("gui/Sign"))
+		{
+			ResourceManager.inst.InstantiatePrefab("gui/Sign", transform.parent, null);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Request to open the panel given by path.
+/// </summary>
+public class OpenPanelEvent : EventBase
+{
+	public string path;
+	public bool isChche;
+	public object param;
+	public OpenPanelEvent()
+	{
+		
+	}
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+public class StarsawardManager
+{
+	/// <summary>
+	/// Award rows grouped by id; one id can hold several rows.
+	/// </summary>
+	private static Dictionary<int,List<Starsaward>> awards = new Dictionary<int, List<Starsaward>>();
+	/// <summary>
+	/// The name argument is stored as itemID.
+	/// </summary>
+	public static void Init(int id, int level, int name, int num, int stars)
+	{
+		List<Starsaward> list = getawarddata(id);
+		if(list == null){
+			list = new List<Starsaward>();
+			awards.Add(id,list);
+		}
+		Starsaward data = new Starsaward(id,level,name,num,stars);
+		list.Add(data);
+	}
+	public static List<Starsaward> getawarddata(int id){
+		List<Starsaward> list;
+		awards.TryGetValue(id,out list);
+		return list;
+	}
+}

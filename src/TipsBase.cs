@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+public class TipsBase : MonoBehaviour
+{
+    public virtual void setTipData(System.Object data)
+    {
+
+    }
+}
