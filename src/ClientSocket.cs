@@ -8,7 +8,6 @@ using Assets.Scripts.cmd;
 using ProtoBuf;
 using System.Threading;
 using Assets.Scripts.com.tortaren.utils;
-using Common;
 public class MessageEventArgs : EventArgs
 {
 		public	int		cmd { get; set; }

@@ -35,7 +35,7 @@ public abstract class ElementBase: MonoBehaviour {
 	/// Returns null without changing anything if the prefix has no frames, and restores the old
 	/// prefix in that case.
 	/// </summary>
-	public UISpriteAnimation PlayAnimation(string anim, int framerate, bool looped) {
+	public UISpriteAnimation PlayAnimation(string anim, int framerate = 12, bool looped = false) {
 		if (ani==null) {
 			return null;
 		}

@@ -99,7 +99,7 @@ public class EventDispatcher
     /// </summary>
     /// <param name="eventName"></param>
     /// <param name="eventValue"></param>
-    public void DispatchEvent(string eventName, object eventValue)
+    public void DispatchEvent(string eventName, object eventValue = null)
     {
         lock (this)
         {

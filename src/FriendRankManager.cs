@@ -132,7 +132,7 @@ public class FriendRankManager
                 for(int i = 0;i<response.friendList.Count;i++)
                 {
 					
-                    Common_Base.GameLevelFriendInfo info = response.friendList [i];
+                    common.Common_Base.GameLevelFriendInfo info = response.friendList [i];
                     // Scores from players who are no longer friends are deleted from the database,
                     // not cached.
                     if (FriendManager.GetFriendByID(info.roleId) == null)

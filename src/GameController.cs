@@ -4133,8 +4133,8 @@ public class GameController : MonoBehaviour
     UM.FinishLevel();
     Dictionary<string, string> param = new Dictionary<string, string>();
     param.Add("level", lastSceneid.ToString());
-    UM.Event("battle_score", param, (long)score);
-    UM.Event("battle_star", param, (long)star);
+    UM.Event("battle_score", param, (int)score);
+    UM.Event("battle_star", param, (int)star);
 
     param.Clear();
     param.Add("star", star.ToString());

@@ -118,7 +118,7 @@ public class GameStart : MonoBehaviour
                 {
                     alarmJavaObj = getAlarmJavaObj();
                     // The time is multiplied by 1000 because the alarm takes milliseconds.
-                    alarmJavaObj.CallStatic("addOnceAlarm", StringTable.inst.getString((long)StringIndex.NOTIFICATION_ENERGY_TAG), StringTable.inst.getString((long)StringIndex.NOTIFICATION_ENERGY), StringTable.inst.getString((long)StringIndex.NOTIFICATION_ENERGY_BODY), "energyMaxAlarm", EnergyManager.getEnergyMaxTime() * 1000);
+                    alarmJavaObj.CallStatic("addOnceAlarm", StringTable.inst.getString((int)StringIndex.NOTIFICATION_ENERGY_TAG), StringTable.inst.getString((int)StringIndex.NOTIFICATION_ENERGY), StringTable.inst.getString((int)StringIndex.NOTIFICATION_ENERGY_BODY), "energyMaxAlarm", EnergyManager.getEnergyMaxTime() * 1000);
                 }
                 else
                 {

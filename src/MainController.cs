@@ -1,7 +1,3 @@
-using Assets.Scripts.com.tortaren.app.UI;
-using COMMAND_ID;
-using CommonProtocols;
-using CommunicationProtocol;
 using LuaInterface;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Assets.Scripts.com.tortaren.app.UI;
 using UnityEngine;
 /// <summary>
 /// Settings panel covering nickname, avatar, sound and music.

@@ -68,7 +68,7 @@ public class MusicManager : MonoBehaviour
             SqliteManager.Instance.UpdateUserSound(value);
         }
     }
-    public void PlaySound(string name, bool canPlay)
+    public void PlaySound(string name, bool canPlay = true)
     {
         if (openSound)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Config.Proto;
 
 public class SelectMap : MonoBehaviour
 {

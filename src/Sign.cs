@@ -192,7 +192,7 @@ public class Sign : MonoBehaviour {
 			}
 			else
 			{
-				ItemManager.addItem(temData.type,temData.num,(int)ItemSource.IS_SIGN,(ulong)index);
+				ItemManager.addItem(temData.type,temData.num,(int)ItemDefine.ItemSource.IS_SIGN,(ulong)index);
 			}
 		}
 		

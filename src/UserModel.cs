@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class UserModel :MonoBehaviour {
     public static ObscuredInt MAX_STAGE_NUM;
+    // Source code of a change, kept in the user log; free of the literal codes callers pass.
+    public enum db_source { 商城支付 = 10 }
 	void Start () {
 	
 	}

@@ -1,0 +1,16 @@
+namespace CMD_REQ_121
+{
+	using global::System;
+	using ProtoBuf;
+	
+	[Serializable, ProtoContract(Name="CMD_REQ_121")]
+	public class CMD_REQ_121 : IExtensible
+	{
+		[ProtoMember(1, IsRequired=false, Name="sceneId", DataFormat = DataFormat.TwosComplement), System.ComponentModel.DefaultValue(default(int))]
+		public int sceneId { get; set; }
+		private IExtension extensionObject;
+		IExtension ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+		{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+	}
+	
+}

@@ -1,0 +1,9 @@
+namespace proto
+{
+	[ProtoBuf.ProtoContract(Name="RequestType")]
+	public enum RequestType
+	{
+		[ProtoBuf.ProtoEnum(Name="regist")]
+		regist = 1
+	}
+}

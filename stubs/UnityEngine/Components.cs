@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine: the built-in components the game uses (Animator with states that play by name and
+// report progress, AudioSource, Camera, ParticleSystem, Renderer, colliders). Nothing is drawn or heard.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public float normalizedTime, length;
+		public bool loop;
+		public int fullPathHash { get { return Animator.StringToHash(name ?? ""); } }
+		public int shortNameHash { get { return fullPathHash; } }
+		public int nameHash { get { return fullPathHash; } }
+		public bool IsName(string n) { return name == n; }
+	}
+
+	/// <summary>
+	/// States are "name:seconds[:loop]" (the first is the default state, played when the Animator is enabled); a state
+	/// played by a name not listed lasts one second. Events are "state:normalizedTime:method", sent as messages.
+	/// </summary>
+	public class Animator : Behaviour
+	{
+		public string[] states = new string[0];
+		public string[] events = new string[0];
+		public float speed = 1;
+		[NonSerialized] AnimatorStateInfo cur;
+		[NonSerialized] float time;
+
+		public static int StringToHash(string name)
+		{
+			unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
+		}
+		AnimatorStateInfo State(string name)
+		{
+			foreach (string s in states)
+			{
+				string[] p = s.Split(':');
+				if (p[0] == name) return new AnimatorStateInfo { name = name, length = p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1, loop = p.Length > 2 && p[2] == "loop" };
+			}
+			return new AnimatorStateInfo { name = name, length = 1 };
+		}
+		public void Play(string name) { Play(name, -1, 0); }
+		public void Play(string name, int layer) { Play(name, layer, 0); }
+		public void Play(string name, int layer, float normalizedTime)
+		{
+			if (float.IsNegativeInfinity(normalizedTime)) normalizedTime = 0;
+			cur = State(name);
+			time = normalizedTime * cur.length;
+			cur.normalizedTime = normalizedTime;
+		}
+		public void Play(int hash, int layer, float normalizedTime)
+		{
+			string n = hash == StringToHash(cur.name ?? "") ? cur.name : states.Select(s => s.Split(':')[0]).FirstOrDefault(s => StringToHash(s) == hash);
+			if (n != null) Play(n, layer, normalizedTime);
+		}
+		public bool HasState(int layer, int hash) { return states.Any(s => StringToHash(s.Split(':')[0]) == hash); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return cur; }
+		public void SetTrigger(string name) { }
+		public void SetBool(string name, bool v) { }
+		public void SetInteger(string name, int v) { }
+		public void SetFloat(string name, float v) { }
+
+		void OnEnable()
+		{
+			if (states.Length > 0) Play(states[0].Split(':')[0]);
+		}
+		void Update() { Update(Time.deltaTime); }
+		public void Update(float deltaTime)
+		{
+			if (cur.name == null) return;
+			float before = cur.normalizedTime;
+			time += deltaTime * speed;
+			cur.normalizedTime = cur.length > 0 ? time / cur.length : 1;
+			if (!cur.loop && cur.normalizedTime > 1) cur.normalizedTime = Math.Max(1, before);
+			string state = cur.name;
+			foreach (string e in events)
+			{
+				string[] p = e.Split(':');
+				float at = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture);
+				if (p[0] == state && before < at && cur.normalizedTime >= at) gameObject.SendMessage(p[2], SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool loop, mute, playOnAwake;
+		[NonSerialized] public bool isPlaying;
+		/// <summary>The clip last started on this source (a one-shot too); read by the host and tests.</summary>
+		[NonSerialized] public AudioClip lastPlayed;
+		public void Play() { if (clip != null) { isPlaying = true; lastPlayed = clip; Debug.Log("[sound] " + clip.name); } }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) lastPlayed = c; }
+	}
+
+	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
+
+	/// <summary>An orthographic camera: the screen's height spans twice orthographicSize world units.</summary>
+	public class Camera : Behaviour
+	{
+		public bool orthographic = true;
+		public float orthographicSize = 1, nearClipPlane = -10, farClipPlane = 10, depth, fieldOfView = 60, aspect;
+		public int cullingMask = -1;
+		public CameraClearFlags clearFlags;
+		public Color backgroundColor;
+		public static Camera main { get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault(); } }
+		public static Camera current { get { return main; } }
+		public static Camera[] allCameras { get { return (Camera[])FindObjectsOfType(typeof(Camera)).Cast<Camera>().ToArray(); } }
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			float unit = orthographicSize * 2 / Screen.height;
+			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z));
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			float unit = orthographicSize * 2 / Screen.height;
+			Vector3 l = transform.InverseTransformPoint(p);
+			return new Vector3(l.x / unit + Screen.width / 2f, l.y / unit + Screen.height / 2f, l.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public float time, duration = 1;
+		public bool loop;
+		[NonSerialized] public bool isPlaying;
+		public void Play() { isPlaying = true; time = 0; }
+		public void Stop() { isPlaying = false; }
+		public void Clear() { time = 0; }
+	}
+
+	public class Renderer : Component
+	{
+		public Material material = new Material();
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public bool enabled = true;
+		public int sortingOrder;
+		public string sortingLayerName;
+	}
+	public class MeshRenderer : Renderer { }
+
+	public class Collider : Component { public bool enabled = true; public bool isTrigger; }
+	public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
+	public class Rigidbody : Component { public bool isKinematic; public bool useGravity; }
+}
