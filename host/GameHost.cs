@@ -115,13 +115,15 @@ public class GameHost
 		return GameObject.Find(path);
 	}
 
-	/// <summary>What a tap on the object does in NGUI: the OnClick message to its scripts.</summary>
-	public static bool Click(string path)
+	/// <summary>What a tap on the object does in NGUI: the OnClick message to its scripts, if it has an enabled collider.</summary>
+	public static string Click(string path)
 	{
 		GameObject go = Resolve(path);
-		if (go == null) return false;
+		if (go == null) return "no object " + path;
+		Collider c = go.GetComponent<Collider>();
+		if (c == null || !c.enabled) return "no collider on " + path;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
+		return null;
 	}
 
 	/// <summary>The active objects under the UI roots, with each label's text and each sprite's name.</summary>
@@ -155,7 +157,7 @@ public class GameHost
 		switch (p[0])
 		{
 			case "show": output.Write(Show(arg)); break;
-			case "click": if (!Click(arg)) output.WriteLine("no object " + arg); break;
+			case "click": string r = Click(arg); if (r != null) output.WriteLine(r); break;
 			case "press": Input.Press(float.Parse(xy[0]), float.Parse(xy[1])); break;
 			case "move": Input.Move(float.Parse(xy[0]), float.Parse(xy[1])); break;
 			case "release": Input.Release(); break;
