@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -13,10 +14,11 @@ public class GameHost
 	public readonly string DataDir;
 	public GameObject BootObject;
 
-	/// <summary>The folder that holds src/Assets (found upwards from the program and the working folder).</summary>
+	/// <summary>The folder that holds src/Assets (found upwards from the program, the working folder or the build's folder).</summary>
 	public static string Repo()
 	{
-		foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+		string built = typeof(GameHost).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "Repo").Value;
+		foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), built })
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				if (Directory.Exists(Path.Combine(d.FullName, "src", "Assets", "Resources"))) return d.FullName;
 		throw new DirectoryNotFoundException("src/Assets/Resources");

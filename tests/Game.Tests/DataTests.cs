@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Assets.Scripts.cmd;
+using Assets.Scripts.com.tortaren.utils;
+using ProtoBuf;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+	[Fact]
+	public void ClientFramingReadsBackThroughTypeConvertAndSerializer()
+	{
+		if (Isolated.Enter(this)) return;
+		ClientSocket socket = new GameObject("socket").AddComponent<ClientSocket>();
+		var sent = new CMD_REQ_103.CMD_REQ_103 { operate = 2 };
+		byte[] b = ((MemoryStream)typeof(ClientSocket).GetMethod("BuildPacket", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(socket, new object[] { CommandID.SIGN, sent })).ToArray();
+		Assert.Equal(0x2F7EAD34, TypeConvert.getInt(b[0..4], false));
+		Assert.Equal(b.Length - 12, TypeConvert.getInt(b[4..8], false));
+		Assert.Equal(CommandID.SIGN, TypeConvert.getInt(b[8..12], false));
+		Assert.Equal(2, Serializer.Deserialize<CMD_REQ_103.CMD_REQ_103>(new MemoryStream(b, 12, b.Length - 12)).operate);
+	}
+
+	static TestGame Started()
+	{
+		TestGame g = new TestGame();
+		Assert.True(g.Until(() => GameStart.gamestart && UserModel.level > 0));
+		return g;
+	}
+
+	[Fact]
+	public void ItemBoughtWithTooLittleMoneyIsRefused()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = Started())
+		{
+			ShopItemData row = null;
+			foreach (int t in ShopItemDataManager.GetTypes())
+				foreach (ShopItemData d in ShopItemDataManager.GetData(t - 1))
+					if (d.payment != 0 && d.itemID > 30) row = d;
+			SqliteManager.Instance.UpdateUserMoney(0, 1);
+			SqliteManager.Instance.UpdateUserRmb(0, 1, "");
+			ItemManager.BuyItem(g.Host.BootObject.transform, row.id, 1);
+			Assert.Equal(0, ItemManager.GetCountByItemID(row.itemID));
+			Assert.Equal(0, (int)UserModel.money + (int)UserModel.rmb);
+		}
+	}
+
+	[Fact]
+	public void BetterBattleResultReplacesWorseOne()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = Started())
+		{
+			foreach (int[] r in new[] { new[] { 2, 500 }, new[] { 3, 900 }, new[] { 1, 100 } })
+			{
+				BattleLog log = new BattleLog { gameID = 1, createTime = 1 };
+				log.id = SqliteManager.Instance.InsertBattleLogData(log);
+				log.star = r[0]; log.score = r[1]; log.result = 1;
+				SqliteManager.Instance.UpdateBattleLogData(log);
+			}
+			Assert.Equal(3, (int)BattleManager.GetBattleByLevel(1).star);
+			Assert.Equal(900, (int)BattleManager.GetBattleByLevel(1).score);
+		}
+	}
+
+	[Fact]
+	public void FriendsDailyEnergyCounterResetsOnANewDay()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = Started())
+		{
+			SqliteManager.Instance.UpdateFriendData(new Friend { roleID = 7, roleName = "x", getGift = 3 });
+			SqliteManager.Instance.UpdateUserLastClearTime(Convert.ToInt32(DateTimeUtil.GetUnixTime(DateTime.Now.AddDays(-1))));
+			g.Run(61);
+			Assert.Equal(0, FriendManager.GetFriendGetEnergyCount());
+		}
+	}
+}
