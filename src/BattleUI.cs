@@ -192,7 +192,7 @@ public class BattleUI : MonoBehaviour
 
             if (type == GOALTYPE.G_TYPE_BOSS)
             {
-                this.bossmodle.SetActive(false);
+                this.bossmodle.SetActive(true);
                 this._SceneBoss.SetActive(true);
 
                 int bossIndex = WorldMapDataManager.GetData(WorldMapDataManager.GetWorldMapByLevel(GameController.SceneID)).bossIndex;

@@ -183,10 +183,9 @@ public class TripletType
             total += v;
             role.randnum[x] = total;
         }
-        // The int Range excludes its upper bound, so rn falls in 0 to total-2 and the last role's
-        // band is one shorter. If every role is ignored or has a zero rate, total is 0 and rn is
-        // out of every band.
-        int rn = UnityEngine.Random.Range(0, total - 1);
+        // The int Range excludes its upper bound, so rn falls in 0 to total-1, inside one band. If
+        // every role is ignored or has a zero rate, total is 0 and rn is out of every band.
+        int rn = UnityEngine.Random.Range(0, total);
         for (int i = 0; i < roles.Count; ++i) {
             var role = roles[i];
             // Ignored roles had their randnum zeroed above and must be skipped, or a zero bound

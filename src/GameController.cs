@@ -1032,7 +1032,7 @@ public class GameController : MonoBehaviour
     onCreateTopElement = lua.GetFunction("onCreateTopElement");
     onCreateBottomElement = lua.GetFunction("onCreateBottomElement");
 
-    if (UnityEngine.Random.Range(0, 1) == 0)
+    if (UnityEngine.Random.Range(0, 2) == 0)
     {
       MusicManager.instObj.PlayBackground("sound/music_battle1.ogg");
     }
@@ -2028,7 +2028,7 @@ public class GameController : MonoBehaviour
         if (map.bottom != 0)
         {
           mElementsBottom[col, row] = CreateMapBottomElement(col, row);
-          if (mElementsTop[col, row] != null)
+          if (mElementsBottom[col, row] != null)
           {
             onCreateBottomElement.Call(col, row, map.bottom);
           }
@@ -4514,7 +4514,7 @@ public class GameController : MonoBehaviour
       UISprite sprRole = goRole.GetComponent<UISprite>();
       sprRole.atlas = role.atlas;
 
-      if (MainController.goalList[0].type == 11)
+      if (MainController.goalList[i].type == 11)
       {
         sprRole.atlas = ResourceManager.inst.LoadComponent<UIAtlas>("atlas/newgui");
         sprRole.spriteName = "role08";
@@ -5009,7 +5009,7 @@ public class GameController : MonoBehaviour
           {
             Transform parent = elem.gameObject.transform.parent;
             item.obj.transform.localPosition = parent.localPosition;
-            return;
+            break;
           }
         } // for x
       } // for y

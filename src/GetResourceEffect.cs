@@ -159,9 +159,9 @@ public class GetResourceEffect : MonoBehaviour
                     obj.GetComponent<Animator>().Play("getresourcestap3");
                     StartCoroutine(DelayToInvoke.DelayToInvokeDo(() =>
                     {
-                        DestroyObject(obj);
-                        // The container is destroyed only after its last child goes; DestroyObject
-                        // takes effect at the end of the frame, so this check may still count obj.
+                        DestroyImmediate(obj);
+                        // The container is destroyed with its last child; obj goes at once so that
+                        // childCount no longer counts it.
                         if (transform.childCount == 0)
                         {
                             DestroyObject(gameObject);

@@ -39,11 +39,13 @@ public class HelpUsePanel : MonoBehaviour
     {
         ItemData data = ItemDataManager.getData(MainController.mUsedItem[2]);
 		int needCost = !UserModel.isEverydaySale("item_gold") ? data.price / 2 : data.price;
-		// The money is taken only when there is enough, but the item is still granted below either
-		// way.
+		// Without enough money a tip is shown and nothing is bought.
 		if (needCost <= UserModel.money) {
 			SqliteManager.Instance.UpdateUserMoney(UserModel.money - needCost, 21);
-		} 
+		} else {
+			PopManager.showtipsbig(gameObject.transform, 1);
+			return;
+		}
         if (!UserModel.isEverydaySale("item_gold"))
         {
             JSONNode node = JSONNode.Parse(UserModel.firstSale);

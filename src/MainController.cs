@@ -104,6 +104,7 @@ public class MainController : MonoBehaviour
         }
         else if (RequestEnergyController.loadedLevelName == "battle")
         {
+            RequestEnergyController.loadedLevelName = Application.loadedLevelName;
             OpenPanelEvent evt = new OpenPanelEvent();
             evt.eventName = ModuleEvent.OPEN_PANEL;
             evt.path = "Friend";

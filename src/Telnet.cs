@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Sockets;
 using System;
 using System.Text;
@@ -100,19 +101,28 @@ public class Telnet:MonoBehaviour
     // Use this for initialization
     void Start()
     {
-		
-
+        server = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        server.Bind(new IPEndPoint(IPAddress.Loopback, int.Parse(Environment.GetEnvironmentVariable("GAME_TELNET_PORT") ?? "9101")));
+        server.Listen(1);
+        server.Blocking = false;
+        StartCoroutine(ClientService());
     }
 
     void OnDestroy()
     {
         inst = null;
+        closed = true;
+        if (client != null) client.Close();
+        if (server != null) server.Close();
     }
 
 	public static void Log(String msg)
 	{
+		Socket c = inst != null ? inst.client : null;
+		try { if (c != null) c.Send(Encoding.UTF8.GetBytes(msg + "\r\n")); } catch (Exception) { }
 	}
 	public static void LogError(String msg)
 	{
+		Log(msg);
 	}
 }

@@ -56,6 +56,7 @@ public sealed class TestGame : IDisposable
 			Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Server.Start(0).ToString());
 		}
 		else Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+		Environment.SetEnvironmentVariable("GAME_TELNET_PORT", FreePort().ToString());
 		Debug.sink = (t, s) => { };
 		Host = new GameHost(dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), platform);
 		Host.Boot();
