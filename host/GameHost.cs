@@ -37,6 +37,12 @@ public class GameHost
 		Application.dataPath = Path.Combine(Repo(), "src", "Assets");
 		Directory.CreateDirectory(DataDir);
 		Directory.SetCurrentDirectory(DataDir);
+		// The device path reads the package (an apk-like zip at dataPath); Resources stay in the Assets folder.
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			Resources.Root = Path.Combine(Application.dataPath, "Resources");
+			Application.dataPath = Package.Build(Application.dataPath, Path.Combine(DataDir, "game.apk"));
+		}
 		PlayerPrefs.Reload();
 		Engine.SceneBuilder = BuildScene;
 		// The boot scene: one persistent object; its scripts wake together, as when Unity loads a scene.

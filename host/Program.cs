@@ -11,11 +11,19 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		string data = null;
+		string data = null, update = null, version = null, resources = null;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--platform") platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
 			else if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--pack-update") update = args[i + 1];
+			else if (args[i] == "--version") version = args[i + 1];
+			else if (args[i] == "--resources") resources = args[i + 1];
+		}
+		if (update != null)
+		{
+			Package.Update(resources ?? Path.Combine(GameHost.Repo(), "src", "Assets", "Resources"), update, version ?? throw new ArgumentException("--version"));
+			return 0;
 		}
 		GameHost host = new GameHost(data ?? Path.Combine(GameHost.Repo(), "run"), platform);
 		TextWriter output = System.Console.Out;

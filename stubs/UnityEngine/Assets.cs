@@ -62,8 +62,9 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static Dictionary<string, string> files;
 
-		/// <summary>The Resources folder (under Application.dataPath).</summary>
-		public static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
+		/// <summary>The Resources folder: under Application.dataPath, unless the host sets it (the device path, where dataPath is the package).</summary>
+		public static string Root { get { return root ?? Path.Combine(Application.dataPath, "Resources"); } set { root = value; files = null; } }
+		static string root;
 
 		// key: path below Resources without its last extension, lower case (as Unity looks it up).
 		internal static string Key(string path)

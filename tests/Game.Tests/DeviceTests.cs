@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class DeviceTests
+{
+	[Fact]
+	public void FirstRunExtractsBundlesAndNextRunSwapsInTheUpdate()
+	{
+		if (Isolated.Enter(this)) return;
+		string dir = Path.Combine(Path.GetTempPath(), "game-device-" + Guid.NewGuid().ToString("N")), www = Path.Combine(dir, "www");
+		var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		port.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+		port.Stop();
+		HttpListener http = new HttpListener();
+		http.Prefixes.Add(url);
+		http.Start();
+		new Thread(() =>
+		{
+			while (http.IsListening)
+				try
+				{
+					HttpListenerContext c = http.GetContext();
+					string f = Path.Combine(www, c.Request.Url.AbsolutePath.TrimStart('/'));
+					if (File.Exists(f)) c.Response.OutputStream.Write(File.ReadAllBytes(f));
+					else c.Response.StatusCode = 404;
+					c.Response.Close();
+				}
+				catch (Exception) { }
+		}) { IsBackground = true }.Start();
+		// The update: the Resources with one more config file, as version 1.1.
+		Environment.SetEnvironmentVariable("GAME_VERSION_URL", url + "version.txt");
+		string src = Path.Combine(GameHost.Repo(), "src", "Assets", "Resources"), res = Path.Combine(dir, "res");
+		foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(res, Path.GetRelativePath(src, f))));
+			File.Copy(f, Path.Combine(res, Path.GetRelativePath(src, f)));
+		}
+		File.WriteAllText(Path.Combine(res, "config", "data", "update.txt"), "1.1");
+		Package.Update(res, www, "1.1");
+		try
+		{
+			using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: Path.Combine(dir, "data")))
+			{
+				Assert.True(g.Until(() => GameStart.gamestart));
+				Assert.NotNull(TestGame.Find("login(Clone)"));
+				Assert.NotNull(ResourceManager.inst.LoadConfig("config/data/strings.txt"));
+				Assert.Null(ResourceManager.inst.LoadConfig("config/data/update.txt"));
+				Assert.True(g.Until(() => ResourceManager.inst.mClientVersion == "1.1"));
+				Assert.Equal(new[] { "config.dat", "filelist.txt" }, Directory.GetFiles(ResourceManager.DataPath + "download").Select(Path.GetFileName).OrderBy(f => f));
+			}
+			using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: Path.Combine(dir, "data")))
+			{
+				Assert.True(g.Until(() => ResourceManager.inst.ready));
+				Assert.Equal("1.1", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
+			}
+		}
+		finally { http.Stop(); Environment.SetEnvironmentVariable("GAME_VERSION_URL", null); }
+	}
+
+	[Fact]
+	public void PauseSetsTheEnergyReminderAndResumeCancelsIt()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame(platform: RuntimePlatform.Android))
+		{
+			Assert.True(g.Until(() => GameStart.gamestart));
+			g.Run(1);
+			SqliteManager.Instance.UpdateUserEnergy(UserModel.getMaxEnergy() - 5, 1);
+			g.Host.Command("pause", TextWriter.Null);
+			Assert.Matches(@"AlarmReceiver\.addOnceAlarm\(.+, energyMaxAlarm, 1(800|799)000\)$", AndroidJavaObject.Calls.Last());
+			g.Host.Command("resume", TextWriter.Null);
+			Assert.EndsWith("AlarmReceiver.cancelAlarm(energyMaxAlarm)", AndroidJavaObject.Calls.Last());
+		}
+	}
+}
