@@ -148,10 +148,11 @@ public class ClientSocket : MonoBehaviour
 		/// <param name="cmd">Command id.</param>
 		public void DelCallback (int cmd, MessageEventHander callback)
 		{
-				// The key stays even when its last handler is removed.
+				// The key goes when its last handler is removed.
 				if (mCallbacks.ContainsKey (cmd)) {
 						MessageEventHander nc = mCallbacks [cmd];
 						nc -= callback;
+						if (nc == null) mCallbacks.Remove (cmd); else
 						mCallbacks [cmd] = nc;
 				}
 		}
@@ -319,7 +320,7 @@ public class ClientSocket : MonoBehaviour
 		{
 				if (mStatus == Status.CONNECTING)
 						return;
-				if (mHost == string.Empty)
+				if (string.IsNullOrEmpty (mHost))
 						return;
 				if (mConnectCooldown > 0f)
 						return;

@@ -135,6 +135,7 @@ public class SqliteManager
 		UserModel.starAward = q.GetString("starAward");
 		UserModel.firstSale = q.GetString("firstSale");
 		UserModel.rmbPay = q.GetString("rmbPay");
+		UserModel.currentWorldMap = WorldMapDataManager.GetCurrentWorldMap();
 		bool sound = q.GetInteger("sound") == 1, music = q.GetInteger("music") == 1;
 		q.Release();
 		if (MusicManager.instObj != null)

@@ -1,0 +1,28 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MainScreenTests
+{
+	[Fact]
+	public void ReturningPlayerSeesLevelMapOfCurrentWorld()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame())
+		{
+			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
+			BattleManager.Init(new Battle { gameID = 1, star = 2 });
+			SqliteManager.Instance.UpdateLevel(3);
+			g.Click("login(Clone)/start");
+			Assert.True(g.Until(() => TestGame.Find("gui/MyHead") != null));
+			Transform nodes = LogicController.instObj.nodeMap.transform;
+			SelectMap[] map = nodes.GetComponentsInChildren<SelectMap>(true);
+			Assert.Equal(Enumerable.Range(1, 20), map.Select(m => m.num));
+			Assert.Equal(new[] { 1, 2, 3 }, map.Where(m => m.gameObject.activeSelf).Select(m => m.num));
+			Assert.Equal(2, map[0].transform.parent.Cast<Transform>().Count(t => t.name.StartsWith("star") && t.gameObject.activeSelf));
+			Vector3 head = TestGame.Find("gui/MyHead").transform.localPosition, third = map[2].transform.parent.localPosition;
+			Assert.Equal(new Vector3(third.x, third.y + 50, third.z), head);
+			Assert.Equal("30/30", TestGame.Find("gui/main_buttom/energy/value").GetComponent<UILabel>().text);
+		}
+	}
+}
