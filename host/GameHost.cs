@@ -107,18 +107,19 @@ public class GameHost
 		return done();
 	}
 
-	/// <summary>An active object by its whole name, by a path below such a name, or by a path as Unity walks it.</summary>
+	/// <summary>
+	/// An active object by its whole name, by a path below such a name, or by a path as Unity walks it;
+	/// "PATH#N" takes the N-th (from 1) of the objects that PATH names, in the order `show` prints them.
+	/// </summary>
 	public static GameObject Resolve(string path)
 	{
+		int hash = path.LastIndexOf('#'), n = 1;
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash); else n = 1;
 		foreach (GameObject go in Engine.AllObjects())
 		{
 			if (!go.activeInHierarchy) continue;
-			if (go.name == path) return go;
-			if (path.StartsWith(go.name + "/"))
-			{
-				Transform t = go.transform.Find(path.Substring(go.name.Length + 1));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
+			Transform t = go.name == path ? go.transform : path.StartsWith(go.name + "/") ? go.transform.Find(path.Substring(go.name.Length + 1)) : null;
+			if (t != null && t.gameObject.activeInHierarchy && --n == 0) return t.gameObject;
 		}
 		return GameObject.Find(path);
 	}
