@@ -304,7 +304,7 @@ public class EnergyController : MonoBehaviour
         else//未满 
         {
             //当精力需要回满时
-            description.GetComponent<UILabel>().text = DateTimeUtil.GetTimeString(replayEnergyTime, 3) + "后恢复至30点精力";
+            description.GetComponent<UILabel>().text = DateTimeUtil.GetTimeString(replayEnergyTime, 3) + "后恢复至" + UserModel.getMaxEnergy() + "点精力";
         }
        
 
@@ -546,7 +546,7 @@ public class EnergyController : MonoBehaviour
                 replayEnergyTime -= 1;
                 if (UserModel.energy<UserModel.getMaxEnergy())
                 {
-                    description.GetComponent<UILabel>().text = DateTimeUtil.GetTimeString(replayEnergyTime, 3) + "后恢复至30点精力";
+                    description.GetComponent<UILabel>().text = DateTimeUtil.GetTimeString(replayEnergyTime, 3) + "后恢复至" + UserModel.getMaxEnergy() + "点精力";
                 }
                 //是否是免费体力
                 bool isFreeEnergy = (bool)GetComponent<AppParams>().param;

@@ -138,7 +138,7 @@ namespace UnityEngine
 				Behaviour b = c as Behaviour;
 				if (b != null && b.enabledCalled) { b.enabledCalled = false; StopCoroutines(b as MonoBehaviour, x => true); Call(b, "OnDisable"); }
 				c.destroyed = true;
-				if (b != null && b.awoken) Call(b, "OnDestroy");
+				if ((object)b != null && b.awoken) Call(b, "OnDestroy");
 				c.gameObject.comps.Remove(c);
 				return;
 			}
@@ -151,7 +151,7 @@ namespace UnityEngine
 			{
 				c.destroyed = true;
 				Behaviour b = c as Behaviour;
-				if (b != null && b.awoken) { StopCoroutines(b as MonoBehaviour, x => true); Call(b, "OnDestroy"); }
+				if ((object)b != null && b.awoken) { StopCoroutines(b as MonoBehaviour, x => true); Call(b, "OnDestroy"); }
 			}
 			foreach (Transform t in go.transform.children.ToArray()) Kill(t.gameObject);
 		}
@@ -240,19 +240,25 @@ namespace UnityEngine
 			lock (posted) { todo = posted.ToArray(); posted.Clear(); }
 			foreach (Action a in todo)
 				try { a(); } catch (Exception e) { Debug.LogException(e); }
+			StartNew();
+			Each("Update");
+			RunInvokes();
+			RunCoroutines(false);
+			StartNew();
+			Each("LateUpdate");
+			RunCoroutines(true);
+			EndOfFrame();
+			Input.EndFrame();
+		}
+		// Scripts that came alive since the last pass start before any of their Update methods, as in Unity.
+		static void StartNew()
+		{
 			foreach (Behaviour b in live.ToArray())
 				if (!b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
 				{
 					b.started = true;
 					Call(b, "Start");
 				}
-			Each("Update");
-			RunInvokes();
-			RunCoroutines(false);
-			Each("LateUpdate");
-			RunCoroutines(true);
-			EndOfFrame();
-			Input.EndFrame();
 		}
 		static void Each(string message)
 		{
