@@ -97,12 +97,12 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) lastPlayed = c; }
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) { lastPlayed = c; Debug.Log("[sound] " + c.name); } }
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
 
-	/// <summary>An orthographic camera: the screen's height spans twice orthographicSize world units.</summary>
+	/// <summary>An orthographic camera: the screen's height spans twice orthographicSize world units (its scale is ignored, as in Unity).</summary>
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
@@ -116,12 +116,12 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float unit = orthographicSize * 2 / Screen.height;
-			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z));
+			return transform.position + transform.rotation * new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			float unit = orthographicSize * 2 / Screen.height;
-			Vector3 l = transform.InverseTransformPoint(p);
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			return new Vector3(l.x / unit + Screen.width / 2f, l.y / unit + Screen.height / 2f, l.z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
