@@ -64,8 +64,7 @@ public class StarsAwardController : MonoBehaviour
             else
             {
                 bool hasget = false;
-                // An award counts as claimed when its level matches a stored entry; the click
-                // handler stores the list index, so levels and indexes must agree.
+                // An award counts as claimed when its level matches a stored entry.
                 for (int j = 0; j < levels.Count; j++)
                 {
                     if (nowAwards[i].level == levels[j])
@@ -97,8 +96,7 @@ public class StarsAwardController : MonoBehaviour
     List<int> jsonToList(string str)
     {
         List<int> res = new List<int>();
-        // Quote marks around entries, as the click handler stores them, leave those parts
-        // unparsed, so they are silently dropped.
+        // The click handler stores bare numbers; parts that do not parse as ints are dropped.
         string[] strs = str.Replace("[", string.Empty).Replace("]", string.Empty).Split(',');
         for (int i = 0; i < strs.Length; i++)
         {
@@ -213,18 +211,18 @@ public class StarsAwardController : MonoBehaviour
                     // before appending to it.
                     if (obj[UserModel.currentWorldMap.ToString()].ToString() == string.Empty)
                     {
-                        obj.Add(UserModel.currentWorldMap.ToString(), "[]");
+                        obj.Add(UserModel.currentWorldMap.ToString(), JSONNode.Parse("[]"));
                     }
-                    // Re-parses after Add so that "[]", added as a string, becomes a real array
-                    // that the following Add can append to.
+                    // Re-parses after Add; the array added above stays a real array that the
+                    // following Add can append to.
                     obj = JSONNode.Parse(obj.ToString());
-                    // Stores the award's list index, which updateButton later compares with
+                    // Stores the award's level as a bare number, which updateButton compares with
                     // Starsaward.level.
-                    obj[UserModel.currentWorldMap.ToString()].Add(index.ToString());
+                    obj[UserModel.currentWorldMap.ToString()].Add(JSONNode.Parse(nowAwards[index].level.ToString()));
                     SqliteManager.Instance.UpdateUserStarAward(obj.ToString());
                     StarLog sl = new StarLog();
                     sl.sceneID = (int)UserModel.currentWorldMap;
-                    sl.level = index;
+                    sl.level = nowAwards[index].level;
                     sl.time = Convert.ToInt32(DateTimeUtil.GetUnixTime(System.DateTime.Now));
                     SqliteManager.Instance.InsertStarAwardData(sl);
                 }
