@@ -170,11 +170,16 @@ public class GameHost
 			case "press": Input.Press(float.Parse(xy[0]), float.Parse(xy[1])); break;
 			case "move": Input.Move(float.Parse(xy[0]), float.Parse(xy[1])); break;
 			case "release": Input.Release(); break;
+			case "type":
+				string[] pt = arg.Split(new[] { ' ' }, 2);
+				UIInput input = Resolve(pt[0]) == null ? null : Resolve(pt[0]).GetComponent<UIInput>();
+				if (input == null) output.WriteLine("no input " + pt[0]); else input.value = pt.Length > 1 ? pt[1] : "";
+				break;
 			case "key": Input.Key(arg == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "pause": Engine.Broadcast("OnApplicationPause", true, true); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false, true); break;
 			case "quit": Engine.Broadcast("OnApplicationQuit"); return false;
-			default: output.WriteLine("commands: wait SECONDS, show [PATH], click PATH, press X Y, move X Y, release, key escape, pause, resume, quit"); break;
+			default: output.WriteLine("commands: wait SECONDS, show [PATH], click PATH, type PATH TEXT, press X Y, move X Y, release, key escape, pause, resume, quit"); break;
 		}
 		return true;
 	}

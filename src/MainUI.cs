@@ -14,11 +14,10 @@ public class MainUI : MonoBehaviour
         if ((int)UserModel.level == 8 && GameController.isFirstWin && ClientSocket.inst.Connected)
 		{
 			Assets.Scripts.com.tortaren.app.guide.GuideController.ShowOtherGuideStep(8, 1, btn_sign.transform.localPosition, 120, 120);
-			GameObject guide = GameObject.Find("gui/Newguide");
-			// This assumes the guide object and its stage8-1 child exist once ShowOtherGuideStep
-			// has run.
-			GameObject noeContainer = guide.transform.Find("StagePanel").transform.Find("stage8-1").gameObject;
-			UIEventListener.Get(noeContainer).onClick = new UIEventListener.VoidDelegate(OnDaySign);
+			// The step instance is named by its path; it is missing when scene 8 was skipped.
+			GameObject noeContainer = GameObject.Find("gui/guide/stage8-1");
+			if (noeContainer != null)
+				UIEventListener.Get(noeContainer).onClick = new UIEventListener.VoidDelegate(OnDaySign);
 		}
         // Sign-in stays hidden below level 8.
         if ((int)UserModel.level < 8)

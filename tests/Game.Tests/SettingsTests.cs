@@ -1,0 +1,33 @@
+using Xunit;
+
+public class SettingsTests
+{
+	[Fact]
+	public void NicknameIsSavedWhenCleanAndRefusedWhenItHoldsAListedWord()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame())
+		{
+			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
+			BattleManager.Init(new Battle { gameID = 1, star = 3 });
+			SqliteManager.Instance.UpdateLevel(2);
+			g.Click("login(Clone)/start");
+			Assert.True(g.Until(() => TestGame.Find("gui/main_logic/set") != null));
+			g.Click("gui/main_logic/set");
+			g.Run(0.1f);
+			g.Click("gui/main_set/name");
+			TestGame.Find("gui/main_set/name").GetComponent<UIInput>().value = "Kitty";
+			g.Click("gui/main_set/nameMask");
+			Assert.Equal("Kitty", UserModel.nickName);
+			Assert.Null(TestGame.Find("gui/main_set/nameMask"));
+
+			g.Click("gui/main_set/name");
+			TestGame.Find("gui/main_set/name").GetComponent<UIInput>().value = "shitcat";
+			g.Click("gui/main_set/nameMask");
+			g.Run(0.1f);
+			Assert.Equal(StringTable.inst.lookup(18), TestGame.Find("gui/PopNotice/tips 1/Sprite/txt").GetComponent<UILabel>().text);
+			Assert.Equal("Kitty", UserModel.nickName);
+			Assert.NotNull(TestGame.Find("gui/main_set/nameMask"));
+		}
+	}
+}
