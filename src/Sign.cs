@@ -273,8 +273,8 @@ public class Sign : MonoBehaviour {
 			SignModel.Operate(2);
 		}
 		GuideController.HideGuide(true);
-		// Marks guide step 7 as done once any check-in is sent.
-		GuideController.skipArr[7] = true;
+		// Marks the sign-in guide (scene 8) as done once any check-in is sent.
+		GuideController.skipArr[8] = true;
 	}
 	
 	void OnConnectError(EventBase evt){

@@ -31,6 +31,27 @@ public class DataTests
 	}
 
 	[Fact]
+	public void NewPlayerIsSavedReadBackAndItsLogsUploaded()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame(server: true))
+		{
+			Assert.True(g.Until(() => GameStart.gamestart && UserModel.level > 0));
+			Assert.Equal(1, (int)UserModel.level);
+			SqliteManager.Instance.UpdateUserMoney(777, 1);
+			Assert.NotEmpty(UserInfoLogManager.GetUserInfoLogs());
+			UserModel.money = 0;
+			SqliteManager.Instance.OnClose();
+			SqliteManager.Instance.OpenDB();
+			SqliteManager.Instance.QueryData();
+			Assert.Equal(777, (int)UserModel.money);
+			Assert.True(g.Until(() => ClientSocket.inst.Connected && TestGame.Find("login(Clone)/start") != null));
+			g.Click("login(Clone)/start");
+			Assert.True(g.Until(() => UserInfoLogManager.GetUserInfoLogs().Count == 0));
+		}
+	}
+
+	[Fact]
 	public void ItemBoughtWithTooLittleMoneyIsRefused()
 	{
 		if (Isolated.Enter(this)) return;
