@@ -100,6 +100,14 @@ public class UIToggle : MonoBehaviour
 	}
 }
 
+/// <summary>Shows its objects while the toggle on the same object is on (NGUI's UIToggledObjects).</summary>
+public class UIToggledObjects : MonoBehaviour
+{
+	public List<GameObject> activate = new List<GameObject>();
+	void Awake() { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); Toggle(); }
+	void Toggle() { foreach (GameObject go in activate) go.SetActive(GetComponent<UIToggle>().value); }
+}
+
 /// <summary>The text typed in (the host sets value); label shows it.</summary>
 public class UIInput : MonoBehaviour
 {
