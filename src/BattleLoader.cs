@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Loads the battle view beside this object; play starts once the board and the HUD have started.
+/// Loads the battle view beside this object; play starts once the board and the HUD have started, after the boss
+/// talk on a boss level or the extra-moves offer after repeated losses.
 /// </summary>
 public class BattleLoader : MonoBehaviour
 {
@@ -18,7 +19,12 @@ public class BattleLoader : MonoBehaviour
 		ResourceManager.inst.InstantiatePrefab("gui/battle", transform.parent, null);
 		while (GameController.instObj == null || BattleUI.instObj == null)
 			yield return null;
-		startBegin();
+		if (BossTalkController.scenes[(int)UserModel.currentWorldMap - 1].Contains(MainController.SceneID))
+			ResourceManager.inst.InstantiatePrefab("gui/bosstalk", transform.parent, null);
+		else if (GameController.loseCnt > 4 && !StartBattleController.mSelectItem[2]) // a lost try counts twice: start and loss
+			ResourceManager.inst.InstantiatePrefab("gui/helpuse", transform.parent, null);
+		else
+			startBegin();
 	}
 
 	/// <summary>

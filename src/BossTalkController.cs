@@ -110,7 +110,7 @@ public class BossTalkController : MonoBehaviour
 		static List<int> fourScene = new List<int>(){ 65, 70, 75, 80 };
 		static List<int> fiveScene = new List<int>(){ 85, 90, 95, 100 };
 
-		static List<List<int> > scenes = new List<List<int> >(){
+		public static List<List<int> > scenes = new List<List<int> >(){
 				oneScene,
 				twoScene,
 				threeScene,

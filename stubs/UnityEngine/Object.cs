@@ -42,7 +42,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
-			if (go) go.transform.root.gameObject.keep = true;
+			if (go && go.transform.parent == null) go.keep = true; // as Unity: only a root object is kept
 		}
 		public static Object FindObjectOfType(Type type)
 		{

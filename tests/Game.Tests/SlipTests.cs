@@ -22,23 +22,14 @@ public class SlipTests
 		if (Isolated.Enter(this)) return;
 		using (TestGame g = new TestGame())
 		{
-			Assert.True(g.Until(() => GameStart.gamestart));
-			GameStart.lual.GetFunction("getMapGoal").Call(1);
+			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
+			GameController.loseCnt = 4;
+			GameController.lastSceneid = 1;
 			UserModel.money = 0;
 			string sale = UserModel.firstSale;
-			GameObject p = new GameObject("help");
-			p.SetActive(false);
-			HelpUsePanel h = p.AddComponent<HelpUsePanel>();
-			System.Func<string, GameObject> child = n => { GameObject c = new GameObject(n); c.transform.parent = p.transform; return c; };
-			h.itemContainer = p;
-			child("tool").AddComponent<UISprite>();
-			(h.num = child("num")).AddComponent<UILabel>();
-			h.btn_next = child("next");
-			(h.btn_start = child("start")).AddComponent<BoxCollider>();
-			h.salePanel = child("sale");
-			p.SetActive(true);
-			g.Run(0.1f);
-			g.Click("help/start");
+			g.Click("login(Clone)/start");
+			Assert.True(g.Until(() => TestGame.Find("gui/helpuse/start") != null));
+			g.Click("gui/helpuse/start");
 			g.Run(0.1f);
 			Assert.False(HelpUsePanel.isUseAddStep || StartBattleController.mSelectItem[2]);
 			Assert.Equal(sale, UserModel.firstSale);
