@@ -82,5 +82,6 @@ public sealed class TestGame : IDisposable
 		Engine.Broadcast("OnApplicationQuit");
 		Engine.Reset();
 		if (Server != null) Server.Stop();
+		if (Host.DataDir.Contains("game-test-")) try { Directory.Delete(Host.DataDir, true); } catch (IOException) { }
 	}
 }
