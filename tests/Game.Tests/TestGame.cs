@@ -82,6 +82,7 @@ public sealed class TestGame : IDisposable
 		Engine.Broadcast("OnApplicationQuit");
 		Engine.Reset();
 		if (Server != null) Server.Stop();
+		Directory.SetCurrentDirectory(Path.GetTempPath());
 		if (Host.DataDir.Contains("game-test-")) try { Directory.Delete(Host.DataDir, true); } catch (IOException) { }
 	}
 }
