@@ -60,7 +60,13 @@ public class DeviceTests
 				Assert.Equal("1.1", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
 			}
 		}
-		finally { http.Stop(); Environment.SetEnvironmentVariable("GAME_VERSION_URL", null); }
+		finally
+		{
+			http.Stop();
+			Environment.SetEnvironmentVariable("GAME_VERSION_URL", null);
+			Directory.SetCurrentDirectory(Path.GetTempPath());
+			Directory.Delete(dir, true);
+		}
 	}
 
 	[Fact]
