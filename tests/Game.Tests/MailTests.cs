@@ -5,11 +5,7 @@ public class MailTests
 	/// <summary>A returning player (level 9, level 1 won) logged in to the map with the server stand-in and its seed.</summary>
 	internal static TestGame OnMap()
 	{
-		TestGame g = new TestGame(server: true);
-		Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-		BattleManager.Init(new Battle { gameID = 1, star = 3 });
-		SqliteManager.Instance.UpdateLevel(9);
-		g.Click("login(Clone)/start");
+		TestGame g = TestGame.OnMap(9, server: true);
 		Assert.True(g.Until(() => MailModel.list != null && MailModel.list.Count == 4 && FriendManager.GetFriends().Count == 3));
 		return g;
 	}

@@ -8,13 +8,8 @@ public class MainScreenTests
 	public void ReturningPlayerSeesLevelMapOfCurrentWorld()
 	{
 		if (Isolated.Enter(this)) return;
-		using (TestGame g = new TestGame())
+		using (TestGame g = TestGame.OnMap(3))
 		{
-			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-			BattleManager.Init(new Battle { gameID = 1, star = 2 });
-			SqliteManager.Instance.UpdateLevel(3);
-			g.Click("login(Clone)/start");
-			Assert.True(g.Until(() => TestGame.Find("gui/MyHead") != null));
 			Transform nodes = LogicController.instObj.nodeMap.transform;
 			SelectMap[] map = nodes.GetComponentsInChildren<SelectMap>(true);
 			Assert.Equal(Enumerable.Range(1, 20), map.Select(m => m.num));

@@ -6,14 +6,8 @@ public class PreBattleTests
 	[Fact] public void PickedBoosterChargedAtStartAndOnBoard()
 	{
 		if (Isolated.Enter(this)) return;
-		using (TestGame g = new TestGame())
+		using (TestGame g = TestGame.OnMap(10, money: 3000))
 		{
-			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-			BattleManager.Init(new Battle { gameID = 1, star = 2 });
-			SqliteManager.Instance.UpdateLevel(10);
-			SqliteManager.Instance.UpdateUserMoney(3000, 17);
-			g.Click("login(Clone)/start");
-			Assert.True(g.Until(() => TestGame.Find("gui/main_mapnode/btn_start#10") != null));
 			g.Click("gui/main_mapnode/btn_start#10");
 			g.Run(0.5f);
 			g.Click("gui/item44");

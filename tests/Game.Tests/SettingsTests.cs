@@ -6,13 +6,8 @@ public class SettingsTests
 	public void NicknameIsSavedWhenCleanAndRefusedWhenItHoldsAListedWord()
 	{
 		if (Isolated.Enter(this)) return;
-		using (TestGame g = new TestGame())
+		using (TestGame g = TestGame.OnMap(2))
 		{
-			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-			BattleManager.Init(new Battle { gameID = 1, star = 3 });
-			SqliteManager.Instance.UpdateLevel(2);
-			g.Click("login(Clone)/start");
-			Assert.True(g.Until(() => TestGame.Find("gui/main_logic/set") != null));
 			g.Click("gui/main_logic/set");
 			g.Run(0.1f);
 			g.Click("gui/main_set/name");

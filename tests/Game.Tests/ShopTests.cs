@@ -7,13 +7,7 @@ public class ShopTests
 	// A returning player on the main screen with gold and the shop opened from the bottom bar.
 	static TestGame AtShop(string bar)
 	{
-		TestGame g = new TestGame();
-		Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-		BattleManager.Init(new Battle { gameID = 1, star = 2 });
-		SqliteManager.Instance.UpdateLevel(2);
-		SqliteManager.Instance.UpdateUserMoney(2000, 1);
-		g.Click("login(Clone)/start");
-		Assert.True(g.Until(() => TestGame.Find("gui/main_buttom") != null));
+		TestGame g = TestGame.OnMap(2, money: 2000);
 		g.Click("gui/main_buttom/" + bar + "/add");
 		g.Run(0.5f);
 		return g;

@@ -72,6 +72,19 @@ public sealed class TestGame : IDisposable
 		return port;
 	}
 
+	/// <summary>A returning player (level 1 won with two stars, now at the given level) logged in to the level map.</summary>
+	public static TestGame OnMap(int level, bool server = false, int money = 0)
+	{
+		TestGame g = new TestGame(server);
+		Assert.True(g.Until(() => GameStart.gamestart && Find("login(Clone)/start") != null));
+		BattleManager.Init(new Battle { gameID = 1, star = 2 });
+		SqliteManager.Instance.UpdateLevel(level);
+		if (money > 0) SqliteManager.Instance.UpdateUserMoney(money, 1);
+		g.Click("login(Clone)/start");
+		Assert.True(g.Until(() => Find("gui/MyHead") != null && Find("gui/main_buttom") != null));
+		return g;
+	}
+
 	public bool Until(Func<bool> done, float seconds = 15) { return Host.RunUntil(done, seconds); }
 	public void Run(float seconds) { Host.Run(seconds); }
 	public void Click(string path) { Assert.Null(GameHost.Click(path)); }
