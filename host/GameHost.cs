@@ -140,6 +140,7 @@ public class GameHost
 	{
 		StringBuilder sb = new StringBuilder();
 		GameObject from = path == null ? null : Resolve(path);
+		if (path != null && from == null) return "no object " + path + "\n";
 		foreach (GameObject r in from != null ? new[] { from } : Engine.Roots().Where(r => r.GetComponent<UIRoot>() != null))
 			Draw(r.transform, 0, sb);
 		return sb.ToString();
