@@ -173,7 +173,8 @@ public class GameHost
 			case "release": Input.Release(); break;
 			case "type":
 				string[] pt = arg.Split(new[] { ' ' }, 2);
-				UIInput input = Resolve(pt[0]) == null ? null : Resolve(pt[0]).GetComponent<UIInput>();
+				GameObject field = Resolve(pt[0]);
+				UIInput input = field == null ? null : field.GetComponent<UIInput>();
 				if (input == null) output.WriteLine("no input " + pt[0]); else input.value = pt.Length > 1 ? pt[1] : "";
 				break;
 			case "key": Input.Key(arg == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
