@@ -14,7 +14,11 @@ public static class Program
 		string data = null, update = null, version = null, resources = null;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
-			if (args[i] == "--platform") platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
+			if (args[i] == "--platform" && (!Enum.TryParse(args[i + 1], true, out platform) || platform != RuntimePlatform.LinuxPlayer && platform != RuntimePlatform.Android))
+			{
+				System.Console.Error.WriteLine("--platform takes LinuxPlayer or Android, not " + args[i + 1]);
+				return 2;
+			}
 			else if (args[i] == "--data") data = args[i + 1];
 			else if (args[i] == "--pack-update") update = args[i + 1];
 			else if (args[i] == "--version") version = args[i + 1];

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
@@ -12,7 +14,7 @@ namespace UnityEngine
 		/// <summary>Every call made on the device, "Class.method(arg, ...)", in order.</summary>
 		public static readonly List<string> Calls = new List<string>();
 		/// <summary>Only a test's own call may set this: the next payment is answered paid, once.</summary>
-		public static bool answerNextPayPaid;
+		internal static bool answerNextPayPaid;
 
 		readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
