@@ -26,7 +26,8 @@ namespace LuaInterface
 		}
 	}
 
-	// Scripts are Resources TextAssets: DoFile("config/main.lua") reads config/main.lua.txt, require "config/x" reads config/x.lua.txt.
+	// Scripts are read by the game's ResourceManager.LoadLuaFile (the lua bundle, or Resources on the pc path): DoFile("config/main.lua")
+	// reads config/main.lua.txt, require "config/x" reads config/x.lua.txt.
 	public class LuaState
 	{
 		internal readonly NLua.Lua lua = new NLua.Lua();
@@ -42,7 +43,7 @@ namespace LuaInterface
 
 		static string Text(string name)
 		{
-			TextAsset t = Resources.Load(name) as TextAsset;
+			TextAsset t = ResourceManager.inst.LoadLuaFile(name);
 			return t == null ? null : t.text;
 		}
 

@@ -128,7 +128,7 @@ namespace UnityEngine
 		internal static void Clear() { cache.Clear(); files = null; }
 	}
 
-	/// <summary>A bundle is a zip archive of Resources files under "assets/resources/&lt;path&gt;" names (lower case).</summary>
+	/// <summary>A bundle is a zip archive of Resources files under "assets/resources/&lt;path&gt;" names (lower case); missing art is a blank placeholder.</summary>
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
@@ -155,13 +155,12 @@ namespace UnityEngine
 			byte[] data;
 			if (!entries.TryGetValue(key, out data))
 			{
-				key = entries.Keys.FirstOrDefault(k => Resources.Key(k) == Resources.Key(key));
-				if (key == null) return null;
-				data = entries[key];
+				key = entries.Keys.FirstOrDefault(k => Resources.Key(k) == Resources.Key(key)) ?? key;
+				entries.TryGetValue(key, out data);
 			}
 			const string pre = "assets/resources/";
 			string rel = key.StartsWith(pre) ? key.Substring(pre.Length) : key;
-			return Resources.Asset(Resources.Key(rel), Path.GetExtension(key), () => data, type, cache);
+			return Resources.Asset(Resources.Key(rel), data == null ? null : Path.GetExtension(key), () => data, type, cache);
 		}
 		public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); cache.Clear(); }
 	}

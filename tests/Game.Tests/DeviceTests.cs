@@ -33,7 +33,7 @@ public class DeviceTests
 				}
 				catch (Exception) { }
 		}) { IsBackground = true }.Start();
-		// The update: the Resources with one more config file, as version 1.1.
+		// The update: the Resources with one more config file and a line more in main.lua, as version 1.1.
 		Environment.SetEnvironmentVariable("GAME_VERSION_URL", url + "version.txt");
 		string src = Path.Combine(GameHost.Repo(), "src", "Assets", "Resources"), res = Path.Combine(dir, "res");
 		foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
@@ -42,6 +42,7 @@ public class DeviceTests
 			File.Copy(f, Path.Combine(res, Path.GetRelativePath(src, f)));
 		}
 		File.WriteAllText(Path.Combine(res, "config", "data", "update.txt"), "1.1");
+		File.AppendAllText(Path.Combine(res, "config", "main.lua.txt"), "\nupdated = '1.1'\n");
 		Package.Update(res, www, "1.1");
 		try
 		{
@@ -51,14 +52,11 @@ public class DeviceTests
 				Assert.NotNull(TestGame.Find("login(Clone)"));
 				Assert.NotNull(ResourceManager.inst.LoadConfig("config/data/strings.txt"));
 				Assert.Null(ResourceManager.inst.LoadConfig("config/data/update.txt"));
+				Assert.Null(GameStart.lual.DoString("return updated")[0]);
 				Assert.True(g.Until(() => ResourceManager.inst.mClientVersion == "1.1"));
-				Assert.Equal(new[] { "config.dat", "filelist.txt" }, Directory.GetFiles(ResourceManager.DataPath + "download").Select(Path.GetFileName).OrderBy(f => f));
+				Assert.Equal(new[] { "config.dat", "filelist.txt", "lua.dat" }, Directory.GetFiles(ResourceManager.DataPath + "download").Select(Path.GetFileName).OrderBy(f => f));
 			}
-			using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: Path.Combine(dir, "data")))
-			{
-				Assert.True(g.Until(() => ResourceManager.inst.ready));
-				Assert.Equal("1.1", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
-			}
+			Isolated.Fresh(this, nameof(NextStartSwapsInTheUpdate), Path.Combine(dir, "data"));
 		}
 		finally
 		{
@@ -66,6 +64,17 @@ public class DeviceTests
 			Environment.SetEnvironmentVariable("GAME_VERSION_URL", null);
 			Directory.SetCurrentDirectory(Path.GetTempPath());
 			Directory.Delete(dir, true);
+		}
+	}
+
+	// The next start, in a fresh process as on the device.
+	public void NextStartSwapsInTheUpdate(string data)
+	{
+		using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: data))
+		{
+			Assert.True(g.Until(() => GameStart.gamestart));
+			Assert.Equal("1.1", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
+			Assert.Equal("1.1", GameStart.lual.DoString("return updated")[0]);
 		}
 	}
 

@@ -34,11 +34,17 @@ public static class Isolated
 	public static bool Enter(object test, [System.Runtime.CompilerServices.CallerMemberName] string method = null)
 	{
 		if (AssemblyLoadContext.GetLoadContext(typeof(Isolated).Assembly) != AssemblyLoadContext.Default) return false;
+		Fresh(test, method);
+		return true;
+	}
+
+	/// <summary>Runs a method of the test in a new load context of its own.</summary>
+	public static void Fresh(object test, string method, params object[] args)
+	{
 		Assembly asm = new Context().LoadFromAssemblyPath(typeof(Isolated).Assembly.Location);
 		Type type = asm.GetType(test.GetType().FullName);
-		try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), null); }
+		try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), args); }
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-		return true;
 	}
 }
 
