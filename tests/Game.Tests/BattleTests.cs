@@ -50,16 +50,24 @@ public class BattleTests
 		g.Run(0.1f);
 	}
 
-	[Fact] public void SwapRemovesLineAndLevelEndsSaved()
+	// The first level, started by a new player with the given moves and gold.
+	static UILabel StartLevel(TestGame g, int steps, int money = 0)
+	{
+		Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
+		GameStart.lual.DoString("LEVELS[1].steps = " + steps);
+		SqliteManager.Instance.UpdateUserMoney(money, 1);
+		Assert.Equal("", GameHost.Click("login(Clone)/start") ?? "");
+		Assert.True(g.Until(() => GameController.instObj != null && GameController.instObj.isActive && GameController.instObj.idle));
+		return TestGame.Find("gui/battle/ui/counter").GetComponent<UILabel>();
+	}
+
+	[Fact] public void SwapRemovesLineAndFreeSwapOnLastMoveEndsLevelSaved()
 	{
 		if (Isolated.Enter(this)) return;
 		using (TestGame g = new TestGame())
 		{
-			Assert.True(g.Until(() => GameStart.gamestart && TestGame.Find("login(Clone)/start") != null));
-			Assert.Equal("", GameHost.Click("login(Clone)/start") ?? "");
-			Assert.True(g.Until(() => GameController.instObj != null && GameController.instObj.isActive && GameController.instObj.idle));
-			UILabel counter = TestGame.Find("gui/battle/ui/counter").GetComponent<UILabel>();
-			Assert.Equal("20", counter.text);
+			UILabel counter = StartLevel(g, 2);
+			Assert.Equal("2", counter.text);
 
 			int[] s = FindSwap();
 			Swap(g, s);
@@ -67,25 +75,47 @@ public class BattleTests
 			int removed = 0;
 			for (int r = 0; r < 6; r++) removed += GameController.GetCascadeCount(1, r);
 			Assert.True(removed >= 3);
-			Assert.Equal("19", counter.text);
+			Assert.Equal("1", counter.text);
 			Assert.True(GameController.instObj.idle);
 			for (int x = 0; x < 9; x++) for (int y = 0; y < 9; y++) Assert.NotNull(GameController.instObj.GetElement(x, y));
 
-			for (int n = 0; n < 40 && GameController.instObj.isActive; n++)
-			{
-				g.Run(1);
-				if (GameController.instObj.idle && (s = FindSwap()) != null) Swap(g, s);
-			}
-			g.Run(2);
+			// The last move is a free swap: the moves are offered; giving up loses the level.
+			ItemManager.addItem(43, 1, (int)ItemDefine.ItemSource.BUY_SYSTEM);
+			g.Click("gui/item43");
+			Swap(g, new[] { 4, 4, 4, 5 });
+			Assert.True(g.Until(() => TestGame.Find("gui/buystep/giveup") != null));
+			Assert.Equal("0", counter.text);
+			g.Click("gui/buystep/giveup");
+			Assert.True(g.Until(() => TestGame.Find("gui/battle_lose/next") != null));
 			Battle battle = BattleManager.GetBattleByLevel(1);
 			Assert.NotNull(battle);
-			string panel = GameController.BattleResult ? "gui/battle_win" : "gui/battle_lose";
-			Assert.NotNull(TestGame.Find(panel));
-			Assert.Equal(GameController.BattleResult ? 2 : 1, (int)UserModel.level);
-			Assert.Equal(GameController.BattleResult ? GameController.BattleStar : 0, (int)battle.star);
-			Assert.True(g.Until(() => TestGame.Find(panel + "/next") != null));
-			g.Click(panel + "/next");
+			Assert.Equal(1, (int)UserModel.level);
+			Assert.Equal(0, (int)battle.star);
+			Assert.Equal(2, GameController.BattleStep);
+			g.Click("gui/battle_lose/next");
 			Assert.True(g.Until(() => Application.loadedLevelName == "main"));
+		}
+	}
+
+	[Fact] public void OutOfMovesBuysFiveMoreAndPlayGoesOn()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame())
+		{
+			UILabel counter = StartLevel(g, 1, 1000);
+			Swap(g, FindSwap());
+			Assert.True(g.Until(() => TestGame.Find("gui/buystep/buy") != null));
+			Assert.False(GameController.instObj.isActive);
+			int price = ItemDataManager.getData(MainController.mUsedItem[2]).price / 2;
+			Assert.Equal("" + price, TestGame.Find("gui/buystep/price/num").GetComponent<UILabel>().text);
+			g.Click("gui/buystep/buy");
+			Assert.Equal(1000 - price, (int)UserModel.money);
+			Assert.Equal("5", counter.text);
+			Assert.True(g.Until(() => GameController.instObj.isActive && GameController.instObj.idle));
+			Swap(g, FindSwap());
+			g.Run(3);
+			Assert.Equal("4", counter.text);
+			Assert.True(GameController.instObj.isActive);
 		}
 	}
 }
