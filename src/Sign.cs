@@ -151,8 +151,7 @@ public class Sign : MonoBehaviour {
 	void GetRewardBackHandler(CMD_RES_103.CMD_RES_103 data){
 		bool isChange = false;
 		status = data.status;
-		// A changed index means the server moved to the next day, so the card just claimed is the
-		// one before the new index.
+		// A changed index means a day was claimed; its card, signitem_(index-1), takes the stamp.
 		if(index != data.index){
 			isChange = true;
 		}else{
@@ -212,7 +211,7 @@ public class Sign : MonoBehaviour {
 		GameObject card1;
 
 		if(isChange){
-			card1 = GameObject.Find("signitem_"+(index-2)).gameObject;
+			card1 = GameObject.Find("signitem_"+(index-1)).gameObject;
 		}else{
 			card1 = card;
 		}

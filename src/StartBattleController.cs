@@ -565,6 +565,7 @@ public class StartBattleController : MonoBehaviour
 
     void LoadScene()
     {
+        BattleUI.isMain = true;
         GameStart.loadScene.Call(MainController.SceneID);
     }
 

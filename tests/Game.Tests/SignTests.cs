@@ -27,6 +27,11 @@ public class SignTests
 			Assert.True(g.Until(() => replies.Count > n));
 			Assert.Equal(0, replies[n].operate);
 			Assert.Equal(gold + reward[0].num, (int)UserModel.money);
+
+			// A make-up reply for the next day stamps that day's card, the one claimed.
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.SING_INFO_BACK, new CMD_RES_103.CMD_RES_103 { operate = 2, status = 2, index = 2, makeupCount = 1 });
+			string stamp = SignConfig.getData(2).Count == 1 ? "sign1" : "sign3";
+			Assert.True(TestGame.Find("gui/Sign/signitem_1").GetComponent<UnityEngine.Animator>().GetCurrentAnimatorStateInfo(0).IsName(stamp));
 		}
 	}
 }
