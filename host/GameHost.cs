@@ -85,14 +85,11 @@ public class GameHost
 		root.SetActive(true);
 	}
 
-	/// <summary>Runs frames of simulated time; with realTime the frames also take their time (for the network).</summary>
-	public void Run(float seconds, bool realTime = false)
+	/// <summary>Runs frames of simulated time.</summary>
+	public void Run(float seconds)
 	{
 		for (float t = 0; t < seconds && !Engine.QuitRequested; t += FrameTime)
-		{
 			Engine.Frame(FrameTime);
-			if (realTime) Thread.Sleep((int)(FrameTime * 1000));
-		}
 	}
 
 	/// <summary>Runs frames (in real time) until the condition holds; false when the time runs out first.</summary>

@@ -86,10 +86,25 @@ public class FriendManager
 		return count;
 	}
 
-	public static void ResetFriendGetEnergy() { Reset(f => f.getGift = 0); }
-	public static void ResetFriendSendEnergy() { Reset(f => f.sendGift = 0); }
-	public static void ResetFriendRequestEnergy() { Reset(f => f.requestGift = 0); }
-	public static void ResetRequestHelp() { Reset(f => f.requestHelp = 0); }
+	public static void ResetFriendGetEnergy()
+	{
+		Reset(f => f.getGift = 0);
+	}
+
+	public static void ResetFriendSendEnergy()
+	{
+		Reset(f => f.sendGift = 0);
+	}
+
+	public static void ResetFriendRequestEnergy()
+	{
+		Reset(f => f.requestGift = 0);
+	}
+
+	public static void ResetRequestHelp()
+	{
+		Reset(f => f.requestHelp = 0);
+	}
 
 	static void Reset(Action<Friend> reset)
 	{

@@ -419,8 +419,7 @@ public class LogicController : MonoBehaviour
 	public void ShowHand(int level)
 	{
 		int index = (level - 1) % 20;
-		// SelectMap sits on the node's btn_start child; the hand shows at full size for 2 seconds.
-		spotNodes[index].transform.Find("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.one, 2);
+		spotNodes[index].GetComponent<SelectMap>().ShowGuideHand(Vector3.zero, 2);
 	}
 	void PlayHeadMove()
 	{

@@ -169,22 +169,99 @@ public class SqliteManager
 		FriendManager.requestFriendList();
 	}
 
-	public void UpdateUserName(string name) { UserModel.nickName = name; SetUser("nickName", name); }
-	public void UpdateUserHead(string head) { UserModel.head = head; SetUser("head", head); }
-	public void UpdateLevel(int level) { UserModel.level = level; SetUser("level", level); }
-	public void UpdateUserReplayEnergyTime(int time) { UserModel.replayEnergyTime = time; SetUser("replayEnergyTime", time); }
-	public void UpdateUserLastClearTime(int time) { UserModel.lastClearTime = time; SetUser("lastClearTime", time); }
-	public void UpdateIsGetNewgift(int value) { UserModel.get_new_gift = value; SetUser("get_new_gift", value); }
-	public void UpdateUserEverydaySale(string json) { UserModel.firstSale = json; SetUser("firstSale", json); }
-	public void UpdateRmbPayInfo(string json) { UserModel.rmbPay = json; SetUser("rmbPay", json); }
-	public void UpdateUserStarAward(string json) { UserModel.starAward = json; SetUser("starAward", json); }
-	public void UpdateUserSignStatus(int value) { UserModel.signStatus = value; SetUser("signStatus", value); }
-	public void UpdateUserSignIndex(int value) { UserModel.signIndex = value; SetUser("signIndex", value); }
-	public void UpdateUserSignRemainCnt(int value) { UserModel.signRemainCnt = value; SetUser("signRemainCnt", value); }
-	public void UpdateUserSignCnt(int value) { UserModel.signCnt = value; SetUser("signCnt", value); }
-	public void UpdateUserSignRemainDay(int value) { UserModel.signRemainDay = value; SetUser("signRemainDay", value); }
-	public void UpdateUserSound(bool open) { SetUser("sound", open ? 1 : 0); }
-	public void UpdateUserMusic(bool open) { SetUser("music", open ? 1 : 0); }
+	public void UpdateUserName(string name)
+	{
+		UserModel.nickName = name;
+		SetUser("nickName", name);
+	}
+
+	public void UpdateUserHead(string head)
+	{
+		UserModel.head = head;
+		SetUser("head", head);
+	}
+
+	public void UpdateLevel(int level)
+	{
+		UserModel.level = level;
+		SetUser("level", level);
+	}
+
+	public void UpdateUserReplayEnergyTime(int time)
+	{
+		UserModel.replayEnergyTime = time;
+		SetUser("replayEnergyTime", time);
+	}
+
+	public void UpdateUserLastClearTime(int time)
+	{
+		UserModel.lastClearTime = time;
+		SetUser("lastClearTime", time);
+	}
+
+	public void UpdateIsGetNewgift(int value)
+	{
+		UserModel.get_new_gift = value;
+		SetUser("get_new_gift", value);
+	}
+
+	public void UpdateUserEverydaySale(string json)
+	{
+		UserModel.firstSale = json;
+		SetUser("firstSale", json);
+	}
+
+	public void UpdateRmbPayInfo(string json)
+	{
+		UserModel.rmbPay = json;
+		SetUser("rmbPay", json);
+	}
+
+	public void UpdateUserStarAward(string json)
+	{
+		UserModel.starAward = json;
+		SetUser("starAward", json);
+	}
+
+	public void UpdateUserSignStatus(int value)
+	{
+		UserModel.signStatus = value;
+		SetUser("signStatus", value);
+	}
+
+	public void UpdateUserSignIndex(int value)
+	{
+		UserModel.signIndex = value;
+		SetUser("signIndex", value);
+	}
+
+	public void UpdateUserSignRemainCnt(int value)
+	{
+		UserModel.signRemainCnt = value;
+		SetUser("signRemainCnt", value);
+	}
+
+	public void UpdateUserSignCnt(int value)
+	{
+		UserModel.signCnt = value;
+		SetUser("signCnt", value);
+	}
+
+	public void UpdateUserSignRemainDay(int value)
+	{
+		UserModel.signRemainDay = value;
+		SetUser("signRemainDay", value);
+	}
+
+	public void UpdateUserSound(bool open)
+	{
+		SetUser("sound", open ? 1 : 0);
+	}
+
+	public void UpdateUserMusic(bool open)
+	{
+		SetUser("music", open ? 1 : 0);
+	}
 
 	public void UpdateUserEnergy(int energy, int source)
 	{

@@ -119,7 +119,14 @@ public class Telnet:MonoBehaviour
 	public static void Log(String msg)
 	{
 		Socket c = inst != null ? inst.client : null;
-		try { if (c != null) c.Send(Encoding.UTF8.GetBytes(msg + "\r\n")); } catch (Exception) { }
+		try
+		{
+			if (c != null)
+				c.Send(Encoding.UTF8.GetBytes(msg + "\r\n"));
+		}
+		catch (Exception)
+		{
+		}
 	}
 	public static void LogError(String msg)
 	{

@@ -7,8 +7,12 @@ namespace CMD_RES_121
 	[Serializable, ProtoContract(Name="CMD_RES_121")]
 	public class CMD_RES_121 : IExtensible
 	{
+		private readonly List<common.Common_Base.RoleBaseInfo> _friends = new List<common.Common_Base.RoleBaseInfo>();
 		[ProtoMember(1, Name="friends", DataFormat = DataFormat.Default)]
-		public List<common.Common_Base.RoleBaseInfo> friends { get; } = new List<common.Common_Base.RoleBaseInfo>();
+		public List<common.Common_Base.RoleBaseInfo> friends
+		{
+			get { return _friends; }
+		}
 		private IExtension extensionObject;
 		IExtension ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
 		{ return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

@@ -231,11 +231,10 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
-/// <summary>A tap plays clipName (the Animator's first state when empty) in playDirection while enabled.</summary>
+/// <summary>A tap plays the Animator's first state in playDirection while enabled.</summary>
 public class UIPlayAnimation : MonoBehaviour
 {
 	public Animator animator;
-	public string clipName;
 	public AnimationOrTween.Direction playDirection = AnimationOrTween.Direction.Forward;
 
 	void OnClick() { if (enabled) Play(playDirection == AnimationOrTween.Direction.Forward); }
@@ -243,7 +242,7 @@ public class UIPlayAnimation : MonoBehaviour
 	{
 		Animator a = animator != null ? animator : GetComponentInChildren<Animator>();
 		if (a == null) return;
-		string clip = !string.IsNullOrEmpty(clipName) ? clipName : a.states.Length > 0 ? a.states[0].Split(':')[0] : "";
+		string clip = a.states.Length > 0 ? a.states[0].Split(':')[0] : "";
 		a.enabled = true;
 		a.speed = forward ? 1 : -1;
 		a.Play(clip, 0, forward ? 0 : 1);

@@ -4,14 +4,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Moves a factor from 0 to 1 (or back) over duration seconds after delay. Style Once: at the end it
+/// <summary>Moves a factor from 0 to 1 (or back) over duration seconds after delay; at the end it
 /// disables itself, then runs onFinished.</summary>
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Method { Linear, EaseIn }
 	public Method method;
-	public Style style;
 	public float duration = 1, delay;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	[NonSerialized] float mFactor, mDir = 1, mStart;
@@ -23,11 +21,9 @@ public abstract class UITweener : MonoBehaviour
 		if (!mStarted) { mStarted = true; mStart = Time.unscaledTime + delay; }
 		if (Time.unscaledTime < mStart) return;
 		mFactor += (duration > 0 ? RealTime.deltaTime / duration : 1) * mDir;
-		if (style == Style.Loop) mFactor -= Mathf.Floor(mFactor);
-		else if (style == Style.PingPong && (mFactor > 1 || mFactor < 0)) { mFactor = mFactor > 1 ? 2 - mFactor : -mFactor; mDir = -mDir; }
 		mFactor = Mathf.Clamp01(mFactor);
 		Sample(mFactor);
-		if (style == Style.Once && mFactor == (mDir > 0 ? 1 : 0))
+		if (mFactor == (mDir > 0 ? 1 : 0))
 		{
 			enabled = false;
 			EventDelegate.Execute(onFinished);
@@ -36,8 +32,7 @@ public abstract class UITweener : MonoBehaviour
 	void Sample(float f)
 	{
 		const float h = Mathf.PI / 2;
-		OnUpdate(method == Method.EaseIn ? 1 - Mathf.Sin(h * (1 - f)) : method == Method.EaseOut ? Mathf.Sin(h * f)
-			: method == Method.EaseInOut ? f - Mathf.Sin(4 * h * f) / (4 * h) : f);
+		OnUpdate(method == Method.EaseIn ? 1 - Mathf.Sin(h * (1 - f)) : f);
 	}
 	public void ResetToBeginning()
 	{
@@ -57,7 +52,6 @@ public abstract class UITweener : MonoBehaviour
 		c.mFactor = 0;
 		c.mDir = 1;
 		c.duration = duration;
-		c.style = Style.Once;
 		c.enabled = true;
 		return c;
 	}

@@ -1,4 +1,4 @@
-// Stands in for the Umeng analytics SDK: every call is kept in Analytics.Events and written to the log.
+// Stands in for the Umeng analytics SDK: every call is written to the log.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,14 +6,11 @@ namespace Umeng
 {
 	public static class Analytics
 	{
-		public static readonly List<string> Events = new List<string>();
-
 		internal static void Record(string name, params object[] args)
 		{
 			for (int i = 0; i < args.Length; i++)
 				if (args[i] is Dictionary<string, string> d) args[i] = "{" + string.Join(",", d) + "}";
 			string e = name + "(" + string.Join(", ", args) + ")";
-			lock (Events) Events.Add(e);
 			Debug.Log("Umeng " + e);
 		}
 

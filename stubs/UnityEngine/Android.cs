@@ -38,9 +38,7 @@ namespace UnityEngine
 			return null;
 		}
 		public void Call(string method, params object[] args) { Record(className, method, args); }
-		public T Call<T>(string method, params object[] args) { Record(className, method, args); return default(T); }
 		public void CallStatic(string method, params object[] args) { Record(className, method, args); }
-		public T CallStatic<T>(string method, params object[] args) { Record(className, method, args); return default(T); }
 		public T GetStatic<T>(string field)
 		{
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + field);

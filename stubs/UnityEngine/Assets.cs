@@ -22,14 +22,10 @@ namespace UnityEngine
 	}
 
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public int width, height;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
 	public class Texture2D : Texture
 	{
@@ -42,9 +38,6 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixels(Color[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void Apply() { }
 		public void Apply(bool mip) { }
 	}
@@ -52,10 +45,9 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+		public Vector2 mainTextureOffset;
 		public Color color = Color.white;
 	}
-	public sealed class Shader : Object { public static Shader Find(string n) { return new Shader { name = n }; } }
 
 	public static class Resources
 	{
@@ -124,7 +116,6 @@ namespace UnityEngine
 		}
 
 		public static void UnloadUnusedAssets() { }
-		public static void UnloadAsset(Object o) { }
 		internal static void Clear() { cache.Clear(); files = null; }
 	}
 
@@ -145,9 +136,7 @@ namespace UnityEngine
 					}
 			return b;
 		}
-		public static AssetBundle LoadFromMemory(byte[] data) { return CreateFromMemoryImmediate(data); }
 		public bool Contains(string name) { return entries.ContainsKey(name.ToLowerInvariant()); }
-		public string[] GetAllAssetNames() { return entries.Keys.ToArray(); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -203,10 +192,8 @@ namespace UnityEngine
 			});
 		}
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return data == null ? null : Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public AssetBundle assetBundle { get { return data == null ? null : AssetBundle.CreateFromMemoryImmediate(data); } }
 		public void Dispose() { }
 	}
 }

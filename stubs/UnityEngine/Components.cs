@@ -12,8 +12,6 @@ namespace UnityEngine
 		public float normalizedTime, length;
 		public bool loop;
 		public int fullPathHash { get { return Animator.StringToHash(name ?? ""); } }
-		public int shortNameHash { get { return fullPathHash; } }
-		public int nameHash { get { return fullPathHash; } }
 		public bool IsName(string n) { return name == n; }
 	}
 
@@ -58,10 +56,6 @@ namespace UnityEngine
 		}
 		public bool HasState(int layer, int hash) { return states.Any(s => StringToHash(s.Split(':')[0]) == hash); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return cur; }
-		public void SetTrigger(string name) { }
-		public void SetBool(string name, bool v) { }
-		public void SetInteger(string name, int v) { }
-		public void SetFloat(string name, float v) { }
 
 		void OnEnable()
 		{
@@ -88,43 +82,24 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake;
+		public bool loop;
 		[NonSerialized] public bool isPlaying;
-		/// <summary>The clip last started on this source (a one-shot too); read by the host and tests.</summary>
-		[NonSerialized] public AudioClip lastPlayed;
-		public void Play() { if (clip != null) { isPlaying = true; lastPlayed = clip; Debug.Log("[sound] " + clip.name); } }
+		public void Play() { if (clip != null) { isPlaying = true; Debug.Log("[sound] " + clip.name); } }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) { lastPlayed = c; Debug.Log("[sound] " + c.name); } }
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) Debug.Log("[sound] " + c.name); }
 	}
-
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
 
 	/// <summary>An orthographic camera: the screen's height spans twice orthographicSize world units (its scale is ignored, as in Unity).</summary>
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 1, nearClipPlane = -10, farClipPlane = 10, depth, fieldOfView = 60, aspect;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags;
-		public Color backgroundColor;
-		public static Camera main { get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault(); } }
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return (Camera[])FindObjectsOfType(typeof(Camera)).Cast<Camera>().ToArray(); } }
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float unit = orthographicSize * 2 / Screen.height;
 			return transform.position + transform.rotation * new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			float unit = orthographicSize * 2 / Screen.height;
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			return new Vector3(l.x / unit + Screen.width / 2f, l.y / unit + Screen.height / 2f, l.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
 	}
 
 	public class ParticleSystem : Component
@@ -140,14 +115,10 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material material = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName;
 	}
-	public class MeshRenderer : Renderer { }
 
 	public class Collider : Component { public bool enabled = true; public bool isTrigger; }
 	public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
-	public class Rigidbody : Component { public bool isKinematic; public bool useGravity; }
 }

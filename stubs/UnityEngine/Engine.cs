@@ -23,7 +23,7 @@ namespace UnityEngine
 		public static Action<string> SceneBuilder;
 		public static bool QuitRequested;
 
-		class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+		class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
 		internal static void AddRoot(GameObject go) { roots.Add(go); }
 		internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
@@ -67,7 +67,7 @@ namespace UnityEngine
 			try
 			{
 				object r = m.Invoke(c, args);
-				if (r is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)r, name);
+				if (r is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)r);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			return true;
@@ -103,7 +103,7 @@ namespace UnityEngine
 				Behaviour b = c as Behaviour;
 				if (b == null || !b.enabledCalled) continue;
 				b.enabledCalled = false;
-				StopCoroutines(b as MonoBehaviour, x => true);
+				StopCoroutines(b as MonoBehaviour);
 				Call(b, "OnDisable");
 			}
 		}
@@ -136,7 +136,7 @@ namespace UnityEngine
 			{
 				if (c is Transform) { DestroyNow(c.gameObject); return; }
 				Behaviour b = c as Behaviour;
-				if (b != null && b.enabledCalled) { b.enabledCalled = false; StopCoroutines(b as MonoBehaviour, x => true); Call(b, "OnDisable"); }
+				if (b != null && b.enabledCalled) { b.enabledCalled = false; StopCoroutines(b as MonoBehaviour); Call(b, "OnDisable"); }
 				c.destroyed = true;
 				if ((object)b != null && b.awoken) Call(b, "OnDestroy");
 				c.gameObject.comps.Remove(c);
@@ -151,13 +151,13 @@ namespace UnityEngine
 			{
 				c.destroyed = true;
 				Behaviour b = c as Behaviour;
-				if ((object)b != null && b.awoken) { StopCoroutines(b as MonoBehaviour, x => true); Call(b, "OnDestroy"); }
+				if ((object)b != null && b.awoken) { StopCoroutines(b as MonoBehaviour); Call(b, "OnDestroy"); }
 			}
 			foreach (Transform t in go.transform.children.ToArray()) Kill(t.gameObject);
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -165,7 +165,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = name };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			Step(c);
 			if (!c.done) coroutines.Add(c);
 			return c;
@@ -182,11 +182,11 @@ namespace UnityEngine
 			if (y is WaitForSeconds) c.resumeAt = Time.time + ((WaitForSeconds)y).seconds;
 			c.wait = y;
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			if (owner == null) return;
 			foreach (Coroutine c in coroutines.ToArray())
-				if (ReferenceEquals(c.owner, owner) && which(c)) { c.done = true; coroutines.Remove(c); }
+				if (ReferenceEquals(c.owner, owner)) { c.done = true; coroutines.Remove(c); }
 		}
 		static void RunCoroutines(bool endOfFrame)
 		{
@@ -207,17 +207,13 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
 		}
 		static void RunInvokes()
 		{
@@ -225,7 +221,7 @@ namespace UnityEngine
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (Time.time < i.at) continue;
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				Call(i.owner, i.method);
 			}
 		}

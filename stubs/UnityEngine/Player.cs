@@ -12,21 +12,15 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static int frameCount { get; private set; }
 		public static float timeScale = 1;
-		public static float fixedDeltaTime = 0.02f;
 		internal static void Advance(float dt)
 		{
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 			unscaledTime += dt;
-			realtimeSinceStartup += dt;
-			frameCount++;
 		}
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; timeScale = 1; }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Home = 278 }
@@ -34,9 +28,8 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	/// <summary>The pointer and keys, set by the host's typed commands (pointer in screen pixels).</summary>
@@ -46,16 +39,11 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pendingKeys = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; private set; }
 		public static bool touchSupported { get { return false; } }
-		public static bool multiTouchEnabled { get; set; }
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int i) { throw new ArgumentOutOfRangeException("i"); }
 		public static bool GetMouseButton(int b) { return b == 0 && down; }
-		public static bool GetMouseButtonDown(int b) { return b == 0 && down && !wasDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && !down && wasDown; }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool GetKey(KeyCode k) { return keysDown.Contains(k); }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || GetMouseButtonDown(0); } }
 
 		public static void Press(float x, float y) { mousePosition = new Vector3(x, y, 0); pendingDown = true; }
 		public static void Move(float x, float y) { mousePosition = new Vector3(x, y, 0); }
@@ -83,24 +71,16 @@ namespace UnityEngine
 		/// <summary>The game's Assets folder (Resources and StreamingAssets under it); set by the host.</summary>
 		public static string dataPath = "Assets";
 		public static string persistentDataPath { get { return Path.GetFullPath("persistent"); } }
-		public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate = -1;
 		public static string version = "1.0";
 		public static void LoadLevel(string name) { Engine.LoadLevel(name); }
 		public static void Quit() { Debug.Log("[device] quit"); Engine.QuitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("[device] open " + url); }
 	}
 
 	public static class Screen
 	{
 		public static int width = 640, height = 960;
 		public static int sleepTimeout;
-		public static bool fullScreen;
 	}
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
@@ -120,8 +100,6 @@ namespace UnityEngine
 				return id;
 			}
 		}
-		public static string deviceModel { get { return "host"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -134,8 +112,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { sink(LogType.Warning, "" + message); }
 		public static void LogError(object message) { sink(LogType.Error, "" + message); }
 		public static void LogException(Exception e) { sink(LogType.Exception, e.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 	}
 
 	/// <summary>Kept in a file under the data folder.</summary>
@@ -165,12 +141,7 @@ namespace UnityEngine
 		public static string GetString(string key, string def) { string v; return Data.TryGetValue(key, out v) ? v : def; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { int v; return int.TryParse(GetString(key, null), out v) ? v : def; }
-		public static float GetFloat(string key, float def = 0) { float v; return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : def; }
 		public static void SetString(string key, string value) { Data[key] = value; Save(); }
-		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(File));

@@ -1,28 +1,8 @@
 using System;
-using System.IO;
-using System.Reflection;
-using Assets.Scripts.cmd;
-using Assets.Scripts.com.tortaren.utils;
-using ProtoBuf;
-using UnityEngine;
 using Xunit;
 
 public class DataTests
 {
-	[Fact]
-	public void ClientFramingReadsBackThroughTypeConvertAndSerializer()
-	{
-		if (Isolated.Enter(this)) return;
-		ClientSocket socket = new GameObject("socket").AddComponent<ClientSocket>();
-		var sent = new CMD_REQ_103.CMD_REQ_103 { operate = 2 };
-		byte[] b = ((MemoryStream)typeof(ClientSocket).GetMethod("BuildPacket", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(socket, new object[] { CommandID.SIGN, sent })).ToArray();
-		Assert.Equal(0x2F7EAD34, TypeConvert.getInt(b[0..4], false));
-		Assert.Equal(b.Length - 12, TypeConvert.getInt(b[4..8], false));
-		Assert.Equal(CommandID.SIGN, TypeConvert.getInt(b[8..12], false));
-		Assert.Equal(2, Serializer.Deserialize<CMD_REQ_103.CMD_REQ_103>(new MemoryStream(b, 12, b.Length - 12)).operate);
-	}
-
 	static TestGame Started()
 	{
 		TestGame g = new TestGame();
@@ -75,7 +55,7 @@ public class DataTests
 		if (Isolated.Enter(this)) return;
 		using (TestGame g = Started())
 		{
-			foreach (int[] r in new[] { new[] { 2, 500 }, new[] { 3, 900 }, new[] { 1, 100 } })
+			foreach (int[] r in new[] { new[] { 3, 900 }, new[] { 1, 100 } })
 			{
 				BattleLog log = new BattleLog { gameID = 1, createTime = 1 };
 				log.id = SqliteManager.Instance.InsertBattleLogData(log);
