@@ -68,7 +68,7 @@ public class DeviceTests
 	}
 
 	// The next start, in a fresh process as on the device.
-	public void NextStartSwapsInTheUpdate(string data)
+	void NextStartSwapsInTheUpdate(string data)
 	{
 		using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: data))
 		{

@@ -43,7 +43,7 @@ public static class Isolated
 	{
 		Assembly asm = new Context().LoadFromAssemblyPath(typeof(Isolated).Assembly.Location);
 		Type type = asm.GetType(test.GetType().FullName);
-		try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), args); }
+		try { type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(type), args); }
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
 }
