@@ -185,7 +185,7 @@ public class BattleWin : MonoBehaviour
         this.nameLabel.GetComponent<UILabel>().text = name;
         this.headIcon.GetComponent<UISprite>().spriteName = UserModel.head;
 
-        this.levelIcon.GetComponent<UISprite>().spriteName = selfRank <= 3 ? "no_" + selfRank : string.Empty;
+        this.levelIcon.GetComponent<UISprite>().spriteName = selfRank != 0 && selfRank <= 3 ? "no_" + selfRank : string.Empty;
         this.rankLabel.GetComponent<UILabel>().text = selfRank == 0 ? string.Empty : selfRank + string.Empty;
 
         if (battle != null)

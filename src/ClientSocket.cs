@@ -342,6 +342,8 @@ public class ClientSocket : MonoBehaviour
 		private void SocketThread ()
 		{
 				mClient = null;				
+				// A partial frame left by the previous connection does not belong to this stream.
+				mReadStream.SetLength (0);
 				mClient = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				mClient.ReceiveTimeout = 0;
 				mClient.NoDelay = true;
@@ -464,6 +466,8 @@ public class ClientSocket : MonoBehaviour
 								mClient.Close ();
 								mClient = null;
 						} catch (Exception) {
+								mClient.Close ();
+								mClient = null;
 						}					
 				}
 				mReceiveFlag = false;

@@ -59,6 +59,8 @@ public abstract class ElementBase: MonoBehaviour {
 			eff.gameObject.SetActive(true);
 			if (anim[0]=='c') {
 				eff.localRotation = Quaternion.Euler(0, 0, 90);
+			} else {
+				eff.localRotation = Quaternion.identity;
 			}
 		}
 		if (!looped) {

@@ -14,6 +14,9 @@ public class EnergyRun : MonoBehaviour {
 		_to=runTo;
 		currentNum=runFrom;
 		stepTime=runTime/10;
+		// Ten steps cover the range, so the count ends after runTime.
+		runStep=System.Math.Max(1,(runTo-runFrom)/10);
+		CancelInvoke("InvokeRun");
 		GetComponent<UILabel>().text=currentNum+string.Empty;
 		
 		Invoke("InvokeRun",stepTime);

@@ -73,8 +73,8 @@ public class EventDispatcher
     /// <param name="eb">Event base.</param>
 	public void DispatchEvent<T>(T eb) where T : EventBase
     {
-        // Callbacks run while the lock is held and use a live index. A listener removed during
-        // dispatch can shift the list and cause the next callback to be skipped.
+        // Callbacks run while the lock is held, over a copy of the list, so a listener removed
+        // during dispatch does not shift the ones still to be called.
         lock (this)
         {
             if (!callbacks.ContainsKey(eb.eventName))
@@ -82,9 +82,10 @@ public class EventDispatcher
                 return;
             }
 
-            for (int i = 0; i < callbacks[eb.eventName].Count; i++)
+            List<EventCallback> list = new List<EventCallback>(callbacks[eb.eventName]);
+            for (int i = 0; i < list.Count; i++)
             {
-                EventCallback callback = callbacks[eb.eventName][i];
+                EventCallback callback = list[i];
                 if (callback != null)
                 {
                     callback(eb);
@@ -109,9 +110,10 @@ public class EventDispatcher
             }
 
             EventBase eb = new EventBase(eventName,eventValue);
-            for (int i = 0; i < callbacks[eb.eventName].Count; i++)
+            List<EventCallback> list = new List<EventCallback>(callbacks[eb.eventName]);
+            for (int i = 0; i < list.Count; i++)
             {
-                EventCallback callback = callbacks[eb.eventName][i];
+                EventCallback callback = list[i];
                 if (callback != null)
                 {
                     callback(eb);

@@ -40,7 +40,8 @@ public class Explosion: MonoBehaviour
                 }
                 nextFire = Time.time + speed;
             }
-            if (x == 0 && y == 4)
+            // The object goes one step after the last frame, so that frame is shown.
+            else if (x == 0 && y == 4)
             {
                 end = true;
                 Destroy(gameObject);

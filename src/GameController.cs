@@ -809,9 +809,9 @@ public class GameController : MonoBehaviour
       return randList[0].type;
     }
 
-    // The integer Range excludes its upper bound. The draw therefore always lands below the last
-    // running total, and every listed type can be returned.
-    int rand = UnityEngine.Random.Range(0, mTripletTypeSeed);
+    // The integer Range excludes its upper bound. The draw therefore always lands below this
+    // column's last running total, and every listed type can be returned.
+    int rand = UnityEngine.Random.Range(0, randList[randList.Count - 1].randnum[x]);
     for (int i = 0; i < randList.Count; i++)
     {
       TripletType triType = randList[i];
@@ -2180,19 +2180,17 @@ public class GameController : MonoBehaviour
         }
 
         Element theElement = mElements[x, y];
-        if (theElement == null)
+        if (theElement != null)
         {
-          continue;
-        }
-
-        theElement.DoUpdate();
-        if (theElement.mToDelete)
-        {
-          RemoveElementAt(x, y);
-        }
-        else if (theElement.mDead)
-        {
-          hasDead = true;
+          theElement.DoUpdate();
+          if (theElement.mToDelete)
+          {
+            RemoveElementAt(x, y);
+          }
+          else if (theElement.mDead)
+          {
+            hasDead = true;
+          }
         }
 
         ElementBottom theBottomElement = mElementsBottom[x, y];
@@ -4966,6 +4964,13 @@ public class GameController : MonoBehaviour
       return;
     Destroy(item.obj);
     item.active = false;
+    // The destroyed object is not pooled again, and an auto-freezing effect releases its freeze.
+    mU3DAnimations.Remove(item);
+    EffectResource resource;
+    if (mEffectResources.TryGetValue(item.effectid, out resource) && resource.autoFreeze)
+    {
+      UnFreeze();
+    }
     if (item.callback != null)
     {
       item.callback.Dispose();

@@ -16,10 +16,13 @@ public class LabelRun : MonoBehaviour {
         currentNum=runFrom;
         stepTime=runTime / 100;
         GetComponent<UILabel>().text=currentNum+string.Empty;
+        runStep = 1;
         if (Math.Abs(runTo - runFrom) > 100)
         {
             runStep = Math.Abs(runTo - runFrom) / 100;
         }
+		// A new run replaces one still counting.
+		CancelInvoke("InvokeRun");
 		Invoke("InvokeRun",stepTime);
 	}
 	private void InvokeRun()

@@ -419,7 +419,7 @@ public class LogicController : MonoBehaviour
 	public void ShowHand(int level)
 	{
 		int index = (level - 1) % 20;
-		spotNodes[index].GetComponent<SelectMap>().ShowGuideHand(Vector3.zero, 2);
+		spotNodes[index].transform.Find("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero, 2);
 	}
 	void PlayHeadMove()
 	{

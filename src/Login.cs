@@ -17,6 +17,7 @@ public class Login : MonoBehaviour {
     public GameObject frontBack;
     public GameObject startButton;
     private bool waitLogin = false;
+    private bool _started = false;
     private GameObject mLoginLoad;
 	public static CMD_REQ_100.CMD_REQ_100 logincmd = null;
     // Use this for initialization
@@ -78,6 +79,9 @@ public class Login : MonoBehaviour {
         }
 	}
 	private void onStart(){
+        // Runs once: a drop after the upload, or in the frame it ends, must not load again.
+        if (_started) return;
+        _started = true;
         UIEventListener.targetFrameRate = -1;
         GameStart.lual.GetFunction("getMapGoal").Call(1);
         Battle battle = BattleManager.GetBattleByLevel(MainController.getMapIDByLevel(1));

@@ -46,8 +46,8 @@ public class Mail : MonoBehaviour
 
 	// Use this for initialization
 	void Start () {
-        // These three listeners are removed in closeFun; destroying the panel any other way leaves
-        // them registered.
+        // These three listeners are removed in closeFun, or in OnDestroy when the panel goes any
+        // other way.
         EventDispatcher.Instance().addEventListener(ModuleEvent.NETDISCONNECTED,new EventDispatcher.EventCallback(OnConnectError));
         EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST, new EventDispatcher.EventCallback(OnMailListReciever));
 		EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOpareteReciever));
@@ -117,7 +117,9 @@ public class Mail : MonoBehaviour
          // Copies MailModel.list so that MailModel removing items during an operate response does
          // not change this panel's list while it iterates.
          list = new List<RoleMailInfo>(MailModel.list.ToArray());
-         // Jumps to the tab of the last mail in the list, not the current tab.
+         // Jumps to the tab of the last mail in the list, not the current tab, and redraws it even
+         // when that tab is already selected.
+         selectedIndex = -1;
          changeTab(GetSelectIndex());
     }
 
@@ -615,6 +617,13 @@ public class Mail : MonoBehaviour
 			}
 		}
 	}
+    void OnDestroy()
+    {
+        EventDispatcher.Instance().removeEventListener(ModuleEvent.NETDISCONNECTED, new EventDispatcher.EventCallback(OnConnectError));
+        EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_LIST, new EventDispatcher.EventCallback(OnMailListReciever));
+        EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOpareteReciever));
+    }
+
     public void closeFun()
     {
         DestroyObject(transform.parent.gameObject);

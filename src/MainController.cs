@@ -243,10 +243,13 @@ public class MainController : MonoBehaviour
             return;
         }
         this.loadingObject = ResourceManager.inst.InstantiatePrefab("gui/bigloding", transform.parent, title);
-        // Closes itself after 5 seconds even when no completion call comes.
+        GameObject shown = this.loadingObject;
+        // Closes itself after 5 seconds even when no completion call comes, unless a newer panel
+        // has taken its place.
         StartCoroutine(DelayToInvoke.DelayToInvokeDo(delegate
 		{
-			CompleteUploadData();
+			if (loadingObject == shown)
+				CompleteUploadData();
 		}, 5f));
 	}
 

@@ -171,6 +171,8 @@ public class MainSetController : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jo.Call("more");
+		jo.Dispose();
+		jc.Dispose();
 	}
 	
 	///修改头像

@@ -181,7 +181,8 @@ public class MapGuideView : MonoBehaviour
 	// _position,x，y坐标为中心点的值，_width,_height为与中心点的距离
 	public void ShowOtherGuide(int sceneID,int step,Vector3 _position,int _width,int _height)
 	{
-		// A fresh texture each call, because this can run before Start has created one.
+		// A fresh texture each call, because this can run before Start has created one; the old one goes.
+		if (maskTexture != null) Destroy (maskTexture);
 		maskTexture = new Texture2D (width, height, TextureFormat.ARGB32, false);
 		Transform btnPanel = this.transform.Find ("StagePanel");
 		Transform backPanel = this.transform.Find ("BackPanel");

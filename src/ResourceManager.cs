@@ -753,7 +753,7 @@ public class ResourceManager : MonoBehaviour
         }
 
         bundle.Unload(unloadAllLoadedObjects);
-        
+        _loadBundles.Remove(bundle.name);
     }
 
     void ContinueDownload()
@@ -866,7 +866,7 @@ public class ResourceManager : MonoBehaviour
                 LoadUpdateBundles(contents);
                 if (mUpdateBundles.Count == 0)
                 {
-                    if (_recover || mBundleVersion.CompareTo(this.mClientVersion) > 0)
+                    if (_recover || CompareVersion(mBundleVersion, this.mClientVersion) > 0)
                     {
                         _copied = false;
                         // 完事后更新待更新的文件列表
@@ -1004,9 +1004,9 @@ public class ResourceManager : MonoBehaviour
                 }
             }
 
-            if (success && this.mClientVersion.CompareTo(this.mMinVersion) >= 0)
+            if (success && CompareVersion(this.mClientVersion, this.mMinVersion) >= 0)
             {
-                if (_recover || this.mServerVersion.CompareTo(this.mClientVersion) > 0)
+                if (_recover || CompareVersion(this.mServerVersion, this.mClientVersion) > 0)
                 {
                     DownloadFileList();
                 }
@@ -1030,7 +1030,7 @@ public class ResourceManager : MonoBehaviour
                 }
                 catch (Exception)
                 {
-
+                    this.mUpdateBundles.Clear();
                 }
 
                 // 有需要更新的包
@@ -1115,6 +1115,22 @@ public class ResourceManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Compares dotted versions part by part as numbers, so 1.10 is newer than 1.9.
+    /// </summary>
+    static int CompareVersion(string a, string b)
+    {
+        string[] x = a.Split('.'), y = b.Split('.');
+        for (int i = 0; i < x.Length || i < y.Length; i++)
+        {
+            string p = i < x.Length ? x[i].TrimStart('0') : string.Empty, q = i < y.Length ? y[i].TrimStart('0') : string.Empty;
+            int c = p.Length != q.Length ? p.Length.CompareTo(q.Length) : string.CompareOrdinal(p, q);
+            if (c != 0)
+                return c;
+        }
+        return 0;
+    }
+
     IEnumerator CheckLocalVersion()
     {
         string filelistPath = DataPath + "filelist.txt";
@@ -1144,7 +1160,7 @@ public class ResourceManager : MonoBehaviour
         if (contentVersion != null)
         {
             string _curversion = linescur[0];
-            if (_curversion.CompareTo(contentVersion) >= 0)
+            if (CompareVersion(_curversion, contentVersion) >= 0)
             {
                 _copied = true;
             }
@@ -1313,7 +1329,7 @@ public class ResourceManager : MonoBehaviour
                     WWW www = new WWW(infile);
                     yield return www;
 
-                    if (www.isDone)
+                    if (www.isDone && www.error == null)
                     {
                         File.WriteAllBytes(outfile, www.bytes);
                     }
@@ -1356,7 +1372,7 @@ public class ResourceManager : MonoBehaviour
         int bundleCount = int.Parse(lines[curline++]);
         int rescount = int.Parse(lines[curline++]);
 
-        mTaskCount = bundleCount + 2 - 1;
+        mTaskCount = bundleCount - 1;
 
         string[] files = new string[bundleCount];
         for (int i = 0; i < bundleCount; i++)
@@ -1385,6 +1401,7 @@ public class ResourceManager : MonoBehaviour
         if (!File.Exists(DataPath + "game1.db"))
         {
             mCopyCount += 2;
+            mTaskCount += 2;
             StartCoroutine(CopyFile(AppContentPath, "game.db", "game1.db"));
             StartCoroutine(CopyFile(AppContentPath, "game.db", "game2.db"));
         }

@@ -21,8 +21,8 @@ public class SignNode : MonoBehaviour {
 	/// </summary>
 	public void SetSignStatus(int status){
 		_status = status;
-		// btn_boxopen is not hidden here, so once shown it stays until the object is rebuilt.
 		btn_signed.SetActive(false);
+		btn_boxopen.SetActive(false);
 		btn_nosign.SetActive(false);
 		btn_box.SetActive(false);
 		_animator = GetComponent<Animator>();

@@ -77,9 +77,9 @@ public class StarsAwardController : MonoBehaviour
                 awardPrefabs[i].transform.Find("b2").Find("Label").GetComponent<UILabel>().text = (hasget ? "已领取" : "领取奖励");
                 awardPrefabs[i].transform.Find("b2").GetComponent<UISprite>().border = new Vector4(35f, 35f, 35f, 35f);
                 awardPrefabs[i].transform.Find("b2").Find("Label").GetComponent<UILabel>().effectColor = (hasget ? new Color32(160, 160, 160, 255) : new Color32(105, 151, 17, 255));
-                // If the first award is already claimed, the grid recenters on the second one
-                // after a short delay so the grid layout can settle first.
-                if (hasget && i == 0)
+                // If the first award is already claimed, the grid recenters on the second one, when
+                // there is one, after a short delay so the grid layout can settle first.
+                if (hasget && i == 0 && awardPrefabs.Count > 1)
                 {
                     Invoke("movetonewaward", 0.005f);
                 }
@@ -89,7 +89,7 @@ public class StarsAwardController : MonoBehaviour
 
     void movetonewaward()
     {
-        // Needs at least two awards; with only one, index 1 is out of range.
+        // Called only when there are at least two awards.
         pageGrid.GetComponent<UICenterOnChild>().CenterOn(awardPrefabs[1].transform);
     }
 

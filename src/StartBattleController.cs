@@ -52,6 +52,7 @@ public class StartBattleController : MonoBehaviour
 
     private void OnEnable()
     {
+        instObj = this;
 		if(GameController.instObj != null)
 		{
 			GameController.instObj.Freeze();
@@ -91,7 +92,7 @@ public class StartBattleController : MonoBehaviour
     private void OnDisable()
     {
         // Clears the static instance whenever the panel is hidden, because the panel is recycled
-        // rather than destroyed.
+        // rather than destroyed; OnEnable sets it again.
         instObj = null;
 		if(GameController.instObj != null)
 		{
@@ -489,8 +490,8 @@ public class StartBattleController : MonoBehaviour
         }
         nameLabel.GetComponent<UILabel>().text = name;
         headIcon.GetComponent<UISprite>().spriteName = UserModel.head;
-        // Ranks 1 to 3 get a medal sprite. Rank 0 also passes this test and yields "no_0".
-        levelIcon.GetComponent<UISprite>().spriteName = myRank <= 3 ? "no_" + myRank : string.Empty;
+        // Ranks 1 to 3 get a medal sprite; rank 0 (no record) clears it, like the rank label.
+        levelIcon.GetComponent<UISprite>().spriteName = myRank != 0 && myRank <= 3 ? "no_" + myRank : string.Empty;
         rankLabel.GetComponent<UILabel>().text = (myRank == 0 ? string.Empty : myRank + string.Empty);
         if (myBattle != null)
         {
@@ -578,7 +579,7 @@ public class StartBattleController : MonoBehaviour
         // is missing or its isActive is not true.
         if(Application.loadedLevelName == "battle")
         {
-			if(GameController.instObj != null && GameController.instObj.isActive != true)
+			if(GameController.instObj == null || GameController.instObj.isActive != true)
 			{
 				ResourceManager.inst.LoadLevel("main");
 			}

@@ -35,12 +35,12 @@ public class StringTable
         StringReader sr = new StringReader(ta.text);
 
 		string line = sr.ReadLine();
-        while (line!=null && line.Length>0)
+        while (line!=null)
 		{
-            string[] ary = line.Split('=' );
+            string[] ary = line.Split(new char[] { '=' }, 2);
 			if(ary.Length == 2)
 			{
-                _formats.Add(int.Parse(ary[0].Trim()), ary[1] );
+                _formats[int.Parse(ary[0].Trim())] = ary[1];
 			}
 
 			line = sr.ReadLine();

@@ -64,8 +64,9 @@ public class Telnet:MonoBehaviour
                         {
                             GameStart.lual.DoString(data);
                         }
-                        catch (System.Exception)
+                        catch (System.Exception e)
                         {
+                            Log(e.Message);
                         }
                     }
                 }

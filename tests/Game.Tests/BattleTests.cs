@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -94,6 +95,28 @@ public class BattleTests
 			Assert.Equal(2, GameController.BattleStep);
 			g.Click("gui/battle_lose/next");
 			Assert.True(g.Until(() => Application.loadedLevelName == "main"));
+		}
+	}
+
+	[Fact] public void DropRatesFollowTheirColumnAndAStoppedEffectFreesTheBoard()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame())
+		{
+			StartLevel(g, 20);
+			GameController gc = GameController.instObj;
+			// Ladybugs drop in column 0 only; column 8 was set last.
+			GameController.SetTypeRate(52, 0, 0.5f);
+			GameController.SetTypeRate(1, 8, 1);
+			Assert.Contains(52, Enumerable.Range(0, 200).Select(n => gc.RandTripletType(0)));
+			// A board-freezing effect stopped while it plays lets go of the board, and plays again on a live object.
+			GameController.EffectPreload(99, "effect/line", true);
+			gc.EffectStop(gc.EffectAnimation(0, 0, 99, 0, null));
+			Assert.False(gc.freezed);
+			int id = gc.EffectAnimation(0, 0, 99, 0, null);
+			gc.EffectHold(id, 5);
+			g.Run(0.1f);
+			Assert.True(gc.GetEffect(id).obj != null);
 		}
 	}
 

@@ -33,7 +33,9 @@ public class DeviceTests
 				}
 				catch (Exception) { }
 		}) { IsBackground = true }.Start();
-		// The update: the Resources with one more config file and a line more in main.lua, as version 1.1.
+		// The update of version 1.9: the Resources with one more config file, a line more in main.lua and a blank line
+		// in the strings, as version 1.10 (newer, part by part).
+		Application.version = "1.9";
 		Environment.SetEnvironmentVariable("GAME_VERSION_URL", url + "version.txt");
 		string src = Path.Combine(GameHost.Repo(), "src", "Assets", "Resources"), res = Path.Combine(dir, "res");
 		foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
@@ -41,9 +43,11 @@ public class DeviceTests
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(res, Path.GetRelativePath(src, f))));
 			File.Copy(f, Path.Combine(res, Path.GetRelativePath(src, f)));
 		}
-		File.WriteAllText(Path.Combine(res, "config", "data", "update.txt"), "1.1");
-		File.AppendAllText(Path.Combine(res, "config", "main.lua.txt"), "\nupdated = '1.1'\n");
-		Package.Update(res, www, "1.1");
+		File.WriteAllText(Path.Combine(res, "config", "data", "update.txt"), "1.10");
+		File.AppendAllText(Path.Combine(res, "config", "main.lua.txt"), "\nupdated = '1.10'\n");
+		string strings = Path.Combine(res, "config", "data", "strings.txt");
+		File.WriteAllText(strings, File.ReadAllText(strings).Replace("\n100=", "\n\n100="));
+		Package.Update(res, www, "1.10");
 		try
 		{
 			using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: Path.Combine(dir, "data")))
@@ -53,9 +57,10 @@ public class DeviceTests
 				Assert.NotNull(ResourceManager.inst.LoadConfig("config/data/strings.txt"));
 				Assert.Null(ResourceManager.inst.LoadConfig("config/data/update.txt"));
 				Assert.Null(GameStart.lual.DoString("return updated")[0]);
-				Assert.True(g.Until(() => ResourceManager.inst.mClientVersion == "1.1"));
+				Assert.True(g.Until(() => ResourceManager.inst.mClientVersion == "1.10"));
 				Assert.Equal(new[] { "config.dat", "filelist.txt", "lua.dat" }, Directory.GetFiles(ResourceManager.DataPath + "download").Select(Path.GetFileName).OrderBy(f => f));
 			}
+			Isolated.Fresh(this, nameof(NextStartSwapsInTheUpdate), Path.Combine(dir, "data"));
 			Isolated.Fresh(this, nameof(NextStartSwapsInTheUpdate), Path.Combine(dir, "data"));
 		}
 		finally
@@ -67,14 +72,16 @@ public class DeviceTests
 		}
 	}
 
-	// The next start, in a fresh process as on the device.
+	// The next start, in a fresh process as on the device, and the one after it, which keeps the update.
 	void NextStartSwapsInTheUpdate(string data)
 	{
+		Application.version = "1.9";
 		using (TestGame g = new TestGame(platform: RuntimePlatform.Android, dir: data))
 		{
 			Assert.True(g.Until(() => GameStart.gamestart));
-			Assert.Equal("1.1", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
-			Assert.Equal("1.1", GameStart.lual.DoString("return updated")[0]);
+			Assert.Equal("1.10", ResourceManager.inst.LoadConfig("config/data/update.txt").text);
+			Assert.Equal("1.10", GameStart.lual.DoString("return updated")[0]);
+			Assert.Equal("Your energy is full!", StringTable.inst.getString(101));
 		}
 	}
 

@@ -1,5 +1,10 @@
 using System;
+using System.Buffers.Binary;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Assets.Scripts.cmd;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +42,36 @@ public class LoginTests
 			g.Click("login(Clone)/start");
 			Assert.True(g.Until(() => Application.loadedLevelName == "battle"));
 			Assert.Equal(0L, (long)UserModel.myId);
+		}
+	}
+
+	[Fact]
+	public void ReconnectReadsTheNewStreamWithoutTheDroppedHalfFrame()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = new TestGame())
+		{
+			Assert.True(g.Until(() => GameStart.gamestart && ClientSocket.inst.Disconnectd));
+			TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+			peer.Start();
+			byte[] frame = new byte[12];	// mark, body length 0, command TEST
+			BinaryPrimitives.WriteInt32BigEndian(frame, 796831028);
+			BinaryPrimitives.WriteInt32BigEndian(frame.AsSpan(8), CommandID.TEST);
+			int got = 0;
+			ClientSocket.inst.AddCallback(CommandID.TEST, (s, e) => got++);
+			g.Run(5);
+			ClientSocket.inst.SetConnectInfo("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port);
+			using (Socket first = peer.AcceptSocket()) first.Send(frame, 6, SocketFlags.None);
+			Assert.True(g.Until(() => ClientSocket.inst.Disconnectd));
+			// A packet to send brings the client back; the new stream holds one whole frame.
+			g.Run(5);
+			Task<Socket> next = peer.AcceptSocketAsync();
+			ClientSocket.inst.Send(CommandID.TEST, new CMD_SYS_99.CMD_SYS_99());
+			Assert.True(g.Until(() => next.IsCompleted));
+			next.Result.Send(frame);
+			Assert.True(g.Until(() => got == 1));
+			next.Result.Close();
+			peer.Stop();
 		}
 	}
 }

@@ -31,6 +31,22 @@ public class MailTests
 	}
 
 	[Fact]
+	public void ANewMailListRedrawsTheOpenTab()
+	{
+		if (Isolated.Enter(this)) return;
+		using (TestGame g = OnMap())
+		{
+			g.Click("gui/main_logic/mail");
+			g.Run(0.1f);
+			Assert.True(TestGame.Find("gui/Mail/content/tab_friend/num").activeSelf);
+			// The friend request is gone from the new list; its last mail keeps the help tab.
+			MailModel.list.RemoveAll(m => m.type / 10 == 1);
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_LIST, MailModel.list);
+			Assert.Null(TestGame.Find("gui/Mail/content/tab_friend/num"));
+		}
+	}
+
+	[Fact]
 	public void AskingAFriendForEnergyReachesTheServer()
 	{
 		if (Isolated.Enter(this)) return;

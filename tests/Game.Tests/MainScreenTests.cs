@@ -18,6 +18,9 @@ public class MainScreenTests
 			Vector3 head = TestGame.Find("gui/MyHead").transform.localPosition, third = map[2].transform.parent.localPosition;
 			Assert.Equal(new Vector3(third.x, third.y + 50, third.z), head);
 			Assert.Equal("30/30", TestGame.Find("gui/main_buttom/energy/value").GetComponent<UILabel>().text);
+			// A guide step's hand on level 2's node.
+			LogicController.instObj.ShowHand(2);
+			Assert.Contains(map[1].transform.parent.Cast<Transform>(), t => t.name == "gui/arrow" && t.gameObject.activeSelf);
 		}
 	}
 }

@@ -83,6 +83,9 @@ namespace Assets.Scripts.com.tortaren.app.guide
 						EventDispatcher.Instance ().removeEventListener (ModuleEvent.BATTLE_ON_ROUND, OnBossRound);
 					}
 				};
+			} else if (SceneID != 25) {
+				// No guide to close, so the round listener goes now.
+				EventDispatcher.Instance ().removeEventListener (ModuleEvent.BATTLE_ON_ROUND, OnBossRound);
 			}
 		}
 		private static void OnSkipBossGuide(GameObject btn){
@@ -148,8 +151,14 @@ namespace Assets.Scripts.com.tortaren.app.guide
 				CacheGUI.inst.CloseGuid ();
 				GameController.instObj._holeGrids = null;
 			}
-			// Tested after the step changes, so the item panel is raised for the step now showing,
-			// above the mask.
+			// Tested after the step changes: all three item panels go back under the normal UI, then
+			// the one for the step now showing is raised above the mask.
+			if(currentSceneID == 5 || currentSceneID ==7 || currentSceneID ==18){
+				for (int i = 0; i < 3; i++) {
+					BattleUI.instObj._UseItemPanels[i].GetChild(0).GetComponent<UIPanel>().sortingOrder = 0;
+					BattleUI.instObj._UseItemPanels[i].GetChild(0).GetComponent<UIPanel>().depth = 10;
+				}
+			}
 			if(MainController.SceneID == 5 && _currentStep == 1){
 				BattleUI.instObj._UseItemPanels[1].GetChild (0).GetComponent<UIPanel> ().sortingOrder = 100;
 				BattleUI.instObj._UseItemPanels[1].GetChild (0).GetComponent<UIPanel> ().depth = 99;
