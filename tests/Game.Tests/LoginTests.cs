@@ -3,7 +3,6 @@ using System.Buffers.Binary;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using Assets.Scripts.cmd;
 using UnityEngine;
 using Xunit;
@@ -65,12 +64,13 @@ public class LoginTests
 			Assert.True(g.Until(() => ClientSocket.inst.Disconnectd));
 			// A packet to send brings the client back; the new stream holds one whole frame.
 			g.Run(5);
-			Task<Socket> next = peer.AcceptSocketAsync();
 			ClientSocket.inst.Send(CommandID.TEST, new CMD_SYS_99.CMD_SYS_99());
-			Assert.True(g.Until(() => next.IsCompleted));
-			next.Result.Send(frame);
-			Assert.True(g.Until(() => got == 1));
-			next.Result.Close();
+			Assert.True(g.Until(() => peer.Pending()));
+			using (Socket next = peer.AcceptSocket())
+			{
+				next.Send(frame);
+				Assert.True(g.Until(() => got == 1));
+			}
 			peer.Stop();
 		}
 	}
