@@ -160,8 +160,7 @@ public class ClientSocket : MonoBehaviour
 		private MemoryStream BuildPacket (int cmd, object data)
 		{
 				MemoryStream mst = new MemoryStream ();
-				int tmpmask = PACKET_MASK;
-				int mask = ReverseBytes (tmpmask);
+				int mask = ReverseBytes (PACKET_MASK);
 
 				mst.Write (BitConverter.GetBytes (mask), 0, 4); //数据包头4
 				mst.Write (BitConverter.GetBytes (0), 0, 4);  //数据包体长度
@@ -171,10 +170,10 @@ public class ClientSocket : MonoBehaviour
 				byte[] bod = mst.ToArray ();
 				// The length excludes the 12-byte header: a 30-byte body gives a 42-byte stream
 				// and a length field of 30.
-				int wrt = ReverseBytes (bod.Length - 12);
+				int bodyLen = ReverseBytes (bod.Length - 12);
 				// Patches the placeholder length written above, then returns to the end.
 				mst.Seek (4, SeekOrigin.Begin);
-				mst.Write (BitConverter.GetBytes (wrt), 0, 4);
+				mst.Write (BitConverter.GetBytes (bodyLen), 0, 4);
 				mst.Seek (0, SeekOrigin.End);
 
 				return mst;
@@ -215,9 +214,9 @@ public class ClientSocket : MonoBehaviour
 				
 				lock (mEvents) {
 					while (mEvents.Count > 0) {
-						KeyValuePair<Protocal,MemoryStream> tmp = mEvents.Dequeue ();
+						KeyValuePair<Protocal,MemoryStream> evt = mEvents.Dequeue ();
 						
-						switch (tmp.Key) {
+						switch (evt.Key) {
 						case Protocal.CONNECTED:
 								mStatus = Status.CONNECTED;
 								Console.print ("Connected");
@@ -238,10 +237,10 @@ public class ClientSocket : MonoBehaviour
 								
 								// Only a failed connect reports and drops queued packets; after a
 								// disconnect they stay queued and trigger a reconnect below.
-								if (tmp.Key == Protocal.CONNECTERROR) {
+								if (evt.Key == Protocal.CONNECTERROR) {
 										lock (mPackets) {
-												foreach (PacketData packetDatamData in mPackets) {
-														EventDispatcher.Instance ().DispatchEvent (ModuleEvent.NETDISCONNECTED, packetDatamData.cmd);
+												foreach (PacketData packetData in mPackets) {
+														EventDispatcher.Instance ().DispatchEvent (ModuleEvent.NETDISCONNECTED, packetData.cmd);
 												}
 												mPackets.Clear ();
 										}
@@ -251,12 +250,12 @@ public class ClientSocket : MonoBehaviour
 								byte[] data = new byte[4];
 								// Strips the command id that OnReceive prefixed in native byte
 								// order, leaving the stream at the body for handlers.
-								tmp.Value.Read (data, 0, 4);
+								evt.Value.Read (data, 0, 4);
 								int cmd = BitConverter.ToInt32 (data, 0);
 								
 								MessageEventArgs args = new MessageEventArgs ();
 								args.cmd = cmd;
-								args.data = tmp.Value;
+								args.data = evt.Value;
 								
 								if (mCallbacks.ContainsKey (cmd)) {
 										mCallbacks [cmd] (this, args);
