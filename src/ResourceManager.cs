@@ -636,7 +636,7 @@ public class ResourceManager : MonoBehaviour
         if (!_bundles.TryGetValue(bundleName, out info))
             return;
 
-        if (info.btype == 1)
+        if (info.btype == TYPE_AUTOREF)
         {
             if (!_bundleRefCount.ContainsKey(bundleName))
             {
