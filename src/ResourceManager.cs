@@ -90,7 +90,7 @@ public class ResourceManager : MonoBehaviour
             if (mTaskCount == 0)
                 return 1;
 
-            float pect = (float)mTaskFinished / (float)mTaskCount;
+            float pect = (float)mTaskFinished / mTaskCount;
             if (pect > 1)
                 pect = 1;
 
@@ -412,8 +412,8 @@ public class ResourceManager : MonoBehaviour
    
     public bool IsInstantiate(string name)
     {
-        GameObject thisg = GameObject.Find(name) as GameObject;
-        if (null == thisg)
+        GameObject go = GameObject.Find(name);
+        if (null == go)
             return false;
         return true;
     }
