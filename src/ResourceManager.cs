@@ -352,15 +352,15 @@ public class ResourceManager : MonoBehaviour
         for (int i = 0, m = deps.Count; i < m; i++)
         {
             string bundleName = deps[i];
-            AssetBundle bundle2;
-            if (!_loadBundles.TryGetValue(bundleName, out bundle2))
+            AssetBundle depBundle;
+            if (!_loadBundles.TryGetValue(bundleName, out depBundle))
             {
-                bundle2 = LoadBundle(bundleName);
-                if (bundle2 == null)
+                depBundle = LoadBundle(bundleName);
+                if (depBundle == null)
                     Console.error("failed to load bundle " + bundleName);
             }
             if(i == 0)
-                bundle = bundle2;
+                bundle = depBundle;
         }
 
         return bundle;
@@ -550,10 +550,10 @@ public class ResourceManager : MonoBehaviour
                     else
                     {
                         String bundleName = null;
-                        string name2 = resname.Replace(Path.GetExtension(resname), string.Empty);
+                        string baseName = resname.Replace(Path.GetExtension(resname), string.Empty);
                         foreach (KeyValuePair<string,BundleInfo> kv in _bundles)
                         {
-                            if (kv.Key == name2)
+                            if (kv.Key == baseName)
                             {
                                 bundleName = kv.Key;
                                 break;
@@ -562,15 +562,15 @@ public class ResourceManager : MonoBehaviour
                         if (bundleName == null)
                             return null;
 
-                        AssetBundle bundle2 = null;
-                        if (!_loadBundles.TryGetValue(bundleName, out bundle2))
+                        AssetBundle bundle = null;
+                        if (!_loadBundles.TryGetValue(bundleName, out bundle))
                         {
-                            bundle2 = LoadBundle(bundleName);
+                            bundle = LoadBundle(bundleName);
                         }
 
-                        if (bundle2 != null)
+                        if (bundle != null)
                         {
-                            retAsset = bundle2.LoadAsset<T>(fullname);
+                            retAsset = bundle.LoadAsset<T>(fullname);
                         }
                     }
 
