@@ -50,7 +50,7 @@ public class ResourceManager : MonoBehaviour
     /// 当前正在下载的文件
     /// </summary>
     private string mCurUpdateFile = string.Empty;
-    private string mLastSceneFile = null;
+    private string mLastSceneName = null;
 
     void Awake()
     {
@@ -961,18 +961,18 @@ public class ResourceManager : MonoBehaviour
         if (ready)
         {
            
-            if (mLastSceneFile == null)
+            if (mLastSceneName == null)
             {
                
-                mLastSceneFile = Application.loadedLevelName;
+                mLastSceneName = Application.loadedLevelName;
             }
             else
             {
-                if (mLastSceneFile != Application.loadedLevelName)
+                if (mLastSceneName != Application.loadedLevelName)
                 {
                     Resources.UnloadUnusedAssets();
                     System.GC.Collect();
-                    mLastSceneFile = Application.loadedLevelName;
+                    mLastSceneName = Application.loadedLevelName;
                 }
             }
         }
