@@ -980,12 +980,12 @@ public class ResourceManager : MonoBehaviour
 
     void DownloadVersion()
     {
-        StartCoroutine(DownLoad(mVersionurl, delegate(WWW w3)
+        StartCoroutine(DownLoad(mVersionurl, delegate(WWW w)
         {
             bool success = false;
-            if (w3.isDone && w3.error == null)
+            if (w.isDone && w.error == null)
             {
-                StringReader reader = new StringReader(w3.text);
+                StringReader reader = new StringReader(w.text);
                 try
                 {
                     string[] strs = reader.ReadLine().Split(new char[] { '=' });
@@ -1020,9 +1020,9 @@ public class ResourceManager : MonoBehaviour
     void DownloadFileList()
     {
         string url = this.mPackageUrl + "filelist.txt";
-        StartCoroutine(DownLoad(url, delegate(WWW w3)
+        StartCoroutine(DownLoad(url, delegate(WWW w)
         {
-            if (w3.isDone && w3.error == null)
+            if (w.isDone && w.error == null)
             {
                 try
                 {
