@@ -9,7 +9,7 @@ using UnityEngine;
 public class XmlManager
 {
     private static bool isWordInit = false;
-    private static List<string> xmlData = new List<string>();
+    private static List<string> dirtyWords = new List<string>();
     //返回是否为脏字
     public static bool GetDirtyWord(string data)
     {
@@ -18,7 +18,7 @@ public class XmlManager
         {
             return true;
         }
-        foreach (string dirtyData in xmlData)
+        foreach (string dirtyData in dirtyWords)
         {
             if (data.Contains(dirtyData))
             {
@@ -54,12 +54,12 @@ public class XmlManager
         xmlDoc.Load(xml);
         if (xmlDoc.DocumentElement.HasChildNodes)
         {
-            xmlData.Clear();
+            dirtyWords.Clear();
             XmlNodeList xmlNodeList = xmlDoc.DocumentElement.ChildNodes;
             foreach (XmlNode xn in xmlNodeList)
             {
                 string word = xn.Attributes["word"].Value;
-                xmlData.Add(word);
+                dirtyWords.Add(word);
             }
             isWordInit = true;
         }
