@@ -106,8 +106,7 @@ public class XmlManager
     }
     private static void RandomRoleName()
     {
-        string f = "的";
-        roleName = getFirst() + f + getSecond();
+        roleName = getFirst() + "的" + getSecond();
         if (roleName.Length >= 6)
         {
             RandomRoleName();
