@@ -37,10 +37,10 @@ public class StringTable
 		string line = sr.ReadLine();
         while (line!=null)
 		{
-            string[] ary = line.Split(new char[] { '=' }, 2);
-			if(ary.Length == 2)
+            string[] parts = line.Split(new char[] { '=' }, 2);
+			if(parts.Length == 2)
 			{
-                _formats[int.Parse(ary[0].Trim())] = ary[1];
+                _formats[int.Parse(parts[0].Trim())] = parts[1];
 			}
 
 			line = sr.ReadLine();
