@@ -23,34 +23,34 @@ public class UnlockLog
 
 public class UnlockLogManager
 {
-    private static Dictionary<ulong, UnlockLog> unlocgLogs = new Dictionary<ulong, UnlockLog>();
+    private static Dictionary<ulong, UnlockLog> unlockLogs = new Dictionary<ulong, UnlockLog>();
 
     public static void Init(List<UnlockLog> list)
     {
-        unlocgLogs.Clear();
+        unlockLogs.Clear();
         foreach (UnlockLog ul in list)
         {
-            unlocgLogs.Add(ul.id, ul);
+            unlockLogs.Add(ul.id, ul);
         }
     }
-    public static void Init(UnlockLog unlocgLog)
+    public static void Init(UnlockLog unlockLog)
     {
-        if (unlocgLog.state == 0)
+        if (unlockLog.state == 0)
         {
-            if (unlocgLogs.ContainsKey(unlocgLog.id))
+            if (unlockLogs.ContainsKey(unlockLog.id))
             {
-                unlocgLogs[unlocgLog.id] = unlocgLog;
+                unlockLogs[unlockLog.id] = unlockLog;
             }
             else
             {
-                unlocgLogs.Add(unlocgLog.id, unlocgLog);
+                unlockLogs.Add(unlockLog.id, unlockLog);
             }
         }
         else
         {
-            if (unlocgLogs.ContainsKey(unlocgLog.id))
+            if (unlockLogs.ContainsKey(unlockLog.id))
             {
-                unlocgLogs.Remove(unlocgLog.id);
+                unlockLogs.Remove(unlockLog.id);
             }
         }
     }
@@ -59,7 +59,7 @@ public class UnlockLogManager
     {
         List<UnlockLog> list = new List<UnlockLog>();
 
-        foreach (KeyValuePair<ulong, UnlockLog> ul in unlocgLogs)
+        foreach (KeyValuePair<ulong, UnlockLog> ul in unlockLogs)
         {
             if (ul.Value.state == 0)
             {
