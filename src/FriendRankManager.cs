@@ -36,13 +36,13 @@ public class FriendRankManager
     public static void Init(List<FriendRank> list)
     {
         friendRanks.Clear();
-        foreach(FriendRank temp in list)
+        foreach(FriendRank rank in list)
         {
-            if (!friendRanks.ContainsKey(temp.gameID))
+            if (!friendRanks.ContainsKey(rank.gameID))
             {
-                friendRanks.Add(temp.gameID, new List<FriendRank>());
+                friendRanks.Add(rank.gameID, new List<FriendRank>());
             }
-            friendRanks[temp.gameID].Add(temp);
+            friendRanks[rank.gameID].Add(rank);
         }
         EventDispatcher.Instance().DispatchEvent(ModuleEvent.FRIEND_RANK_CHANGE, null);
 
@@ -61,17 +61,17 @@ public class FriendRankManager
     {
         if (friendRanks.ContainsKey(friendRank.gameID))
         {
-            bool isInit = false;
+            bool replaced = false;
             for(int i = 0;i<friendRanks[friendRank.gameID].Count;i++)
             {
                 if(friendRanks[friendRank.gameID][i].roleID == friendRank.roleID)
                 {
                     friendRanks[friendRank.gameID][i] = friendRank;
-                    isInit = true;
+                    replaced = true;
                     break;
                 }
             }
-            if (!isInit)
+            if (!replaced)
             {
                 friendRanks[friendRank.gameID].Add(friendRank);
             }
@@ -141,17 +141,17 @@ public class FriendRankManager
                     }
                     else
                     {
-                        FriendRank firendRank = new FriendRank();
-                        firendRank.roleID = info.roleId;
-                        firendRank.gameID = response.gameId;
-                        firendRank.scroe = info.score;
+                        FriendRank friendRank = new FriendRank();
+                        friendRank.roleID = info.roleId;
+                        friendRank.gameID = response.gameId;
+                        friendRank.scroe = info.score;
                         // 先插入，然后对比大小，是否更换
                         if (GetFriendRank (info.roleId, response.gameId) == null) {
 							
-                            SqliteManager.Instance.InserFriendRankData (firendRank);
+                            SqliteManager.Instance.InserFriendRankData (friendRank);
                         } else {
 							
-                            SqliteManager.Instance.UpdateFriendRankData (firendRank);
+                            SqliteManager.Instance.UpdateFriendRankData (friendRank);
                         }
                     }
                 }
@@ -174,15 +174,15 @@ public class FriendRankManager
 
     static int onSort(FriendRank left, FriendRank right)
     {
-        return (int)(right.scroe - left.scroe);
+        return right.scroe - left.scroe;
     }
 
     public static List<FriendRank> GetFriendRanksByRoleID(long roleID)
     {
         List<FriendRank> ranks = new List<FriendRank>();
-        foreach(KeyValuePair<int, List<FriendRank>> temp in friendRanks)
+        foreach(KeyValuePair<int, List<FriendRank>> entry in friendRanks)
         {
-            foreach(FriendRank rank in temp.Value)
+            foreach(FriendRank rank in entry.Value)
             {
                 if(rank.roleID == roleID)
                 {
@@ -196,9 +196,9 @@ public class FriendRankManager
     public static FriendRank GetFriendRank(long roleID, int gameID)
     {
         FriendRank rank = null;
-        foreach (KeyValuePair<int, List<FriendRank>> temp in friendRanks)
+        foreach (KeyValuePair<int, List<FriendRank>> entry in friendRanks)
         {
-            foreach (FriendRank r in temp.Value)
+            foreach (FriendRank r in entry.Value)
             {
                 if (r.roleID == roleID && r.gameID == gameID)
                 {
