@@ -152,7 +152,7 @@ public class LogicController : MonoBehaviour
 			return;
 		}
 		// Stage index inside the current world, e.g. SceneID 25 with first stage 21 gives node 4.
-		int a = GameController.SceneID - WorldMapDataManager.GetData((int)UserModel.currentWorldMap).frist;
+		int a = GameController.SceneID - WorldMapDataManager.GetData((int)UserModel.currentWorldMap).first;
 		worldPositon = spotNodes[a].transform.localPosition;
 		localToWorldPosition(spotNodes[a]);
 		// Shifts the effect origin 10 units right of the node.
@@ -350,7 +350,7 @@ public class LogicController : MonoBehaviour
 	{
 		WorldMapData wmd = WorldMapDataManager.GetData((int)UserModel.currentWorldMap);
 		// Fraction of stars earned out of three per stage, e.g. 30 stars over 20 stages gives 0.5.
-		double count = Convert.ToDouble(Convert.ToDouble(WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)) / Convert.ToDouble((wmd.last - wmd.frist + 1) * 3));
+		double count = Convert.ToDouble(Convert.ToDouble(WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)) / Convert.ToDouble((wmd.last - wmd.first + 1) * 3));
 		// Bar slides from -97 (empty) to 0 (full); 0.5 gives -48.
 		int bar = (int)((count - 1) * 97);
 		if (bar < -97)
@@ -362,7 +362,7 @@ public class LogicController : MonoBehaviour
 			bar = 0;
 		}
 		numBar.transform.localPosition = new Vector3(bar, 0, 0);
-		starsCount.GetComponent<UILabel>().text = WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap) + "/" + ((wmd.last - wmd.frist + 1) * 3);
+		starsCount.GetComponent<UILabel>().text = WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap) + "/" + ((wmd.last - wmd.first + 1) * 3);
 	}
 
 	void initHead()

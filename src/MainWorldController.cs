@@ -81,7 +81,7 @@ public class MainWorldController : MonoBehaviour
 		{
 			WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap),
 			"/",
-			(data.last - data.frist + 1) * 3
+			(data.last - data.first + 1) * 3
 		});
 	}
 
@@ -182,7 +182,7 @@ public class MainWorldController : MonoBehaviour
 		{
 			WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap),
 			"/",
-			(data.last - data.frist + 1) * 3
+			(data.last - data.first + 1) * 3
 		});
 	}
 
@@ -251,7 +251,7 @@ public class MainWorldController : MonoBehaviour
 		{
 			WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap),
 			"/",
-			(data.last - data.frist + 1) * 3
+			(data.last - data.first + 1) * 3
 		});
 	}
 

@@ -50,9 +50,9 @@ public class MapPointDataManager {
 		}else{
 			WorldMapData mapdata = WorldMapDataManager.GetData(viewID);
 			for(int i=0;i<list.Count;i++){
-				// Points run from the map's first level, so level frist+2 uses point 2; no match
+				// Points run from the map's first level, so level first+2 uses point 2; no match
 				// leaves the zero vector.
-				if(i == id - mapdata.frist){
+				if(i == id - mapdata.first){
 					pos = list[i];
 					break;
 				}

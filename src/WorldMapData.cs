@@ -1,22 +1,22 @@
 /// <summary>
-/// A world's level range frist to last inclusive, and the stars needed to unlock it.
+/// A world's level range first to last inclusive, and the stars needed to unlock it.
 /// </summary>
 public class WorldMapData
 {
 	public int id;
 	public string name;
-	public int frist;
+	public int first;
 	public int last;
 	public string food;
 	public string map;
 	public int bossIndex;
 	public int unlockstar;
 
-	public WorldMapData(int _id,string _name,int _frist,int _last,string _food,string _map,int _bossIndex,int _unlockstar)
+	public WorldMapData(int _id,string _name,int _first,int _last,string _food,string _map,int _bossIndex,int _unlockstar)
 	{
 		id = _id;
 		name = _name;
-		frist = _frist;
+		first = _first;
 		last = _last;
 		food = _food;
 		map = _map;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 public class WorldMapDataManager
 {
 	private static Dictionary<int,WorldMapData> maps = new Dictionary<int, WorldMapData>();
-	public static void Init(int id,string name,int frist,int last,string food,string map,int boss,int unlockstar)
+	public static void Init(int id,string name,int first,int last,string food,string map,int boss,int unlockstar)
 	{
-		WorldMapData data = new WorldMapData(id,name,frist,last,food,map,boss,unlockstar);
+		WorldMapData data = new WorldMapData(id,name,first,last,food,map,boss,unlockstar);
 		// A repeated world ID makes Add throw.
 		maps.Add(id,data);
 	}
@@ -39,7 +39,7 @@ public class WorldMapDataManager
 	public static int GetWorldMapByLevel(int level){
 		int world = 1;
 		foreach(KeyValuePair<int, WorldMapData> map in maps){
-			if(map.Value.frist <= level && map.Value.last >= level){
+			if(map.Value.first <= level && map.Value.last >= level){
 				world = map.Key;
 				break;
 			}
@@ -54,7 +54,7 @@ public class WorldMapDataManager
 		int star = 0;
 		WorldMapData data;
 		maps.TryGetValue(worldID,out data);
-		for(int i=data.frist;i<=data.last;i++){
+		for(int i=data.first;i<=data.last;i++){
 			Battle battle = BattleManager.GetBattleByLevel(i);
 			if(battle != null){
 				star += (int)battle.star;
@@ -72,8 +72,8 @@ public class WorldMapDataManager
 		int starnum = 10000;
 		WorldMapData data;
 		maps.TryGetValue(worldID,out data);
-		int minLevelByWorld = data.frist;
-		for(int i=data.frist;i<=data.last;i++){
+		int minLevelByWorld = data.first;
+		for(int i=data.first;i<=data.last;i++){
 			Battle battle = BattleManager.GetBattleByLevel(i);
 			if(battle == null && starnum > (int)StarProp.NOT_PASS){
 				minLevelByWorld = i;
@@ -112,7 +112,7 @@ public class WorldMapDataManager
 		// Assumes world IDs run 1 to Count without gaps.
 		if(worldID <= maps.Count){
 			WorldMapData data = WorldMapDataManager.GetData(worldID);
-			if((int)UserModel.level >= data.frist && worldID > (int)UserModel.OpenWorldID){
+			if((int)UserModel.level >= data.first && worldID > (int)UserModel.OpenWorldID){
 				ret = true;
 			}
 		}
