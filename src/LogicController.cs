@@ -494,7 +494,7 @@ public class LogicController : MonoBehaviour
 		OpenPanelEvent evt = new OpenPanelEvent();
 		evt.eventName = ModuleEvent.OPEN_PANEL;
 		evt.path = path;
-		evt.isChche = isCache;
+		evt.isCache = isCache;
 		evt.param = param;
 		EventDispatcher.Instance().DispatchEvent(evt);
 	}

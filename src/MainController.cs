@@ -142,7 +142,7 @@ public class MainController : MonoBehaviour
 		if(eb is OpenPanelEvent)
 		{
 			OpenPanelEvent evt = eb as OpenPanelEvent;
-			showMain(evt.path, evt.isChche, evt.param);
+			showMain(evt.path, evt.isCache, evt.param);
 		}
 	}
 

@@ -95,7 +95,7 @@ public class MainWorldController : MonoBehaviour
 			OpenPanelEvent openPanelEvent = new OpenPanelEvent();
 			openPanelEvent.eventName = "open_panel";
 			openPanelEvent.path = "main_logic";
-			openPanelEvent.isChche = true;
+			openPanelEvent.isCache = true;
 			EventDispatcher.Instance().DispatchEvent(openPanelEvent);
 		}
 	}
@@ -222,7 +222,7 @@ public class MainWorldController : MonoBehaviour
 			OpenPanelEvent openPanelEvent = new OpenPanelEvent();
 			openPanelEvent.eventName = "open_panel";
 			openPanelEvent.path = "main_logic";
-			openPanelEvent.isChche = true;
+			openPanelEvent.isCache = true;
 			EventDispatcher.Instance().DispatchEvent(openPanelEvent);
 		}
 	}

@@ -4,7 +4,7 @@
 public class OpenPanelEvent : EventBase
 {
 	public string path;
-	public bool isChche;
+	public bool isCache;
 	public object param;
 	public OpenPanelEvent()
 	{

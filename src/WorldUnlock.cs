@@ -140,7 +140,7 @@ public class WorldUnlock : MonoBehaviour {
         OpenPanelEvent pe = new OpenPanelEvent();
         pe.eventName = ModuleEvent.OPEN_PANEL;
         pe.path = "main_logic";
-        pe.isChche = true;
+        pe.isCache = true;
         EventDispatcher.Instance().DispatchEvent(pe);
         Destroy(this.gameObject);
     }
