@@ -7,16 +7,16 @@ public class StarsawardManager
 	/// </summary>
 	private static Dictionary<int,List<Starsaward>> awards = new Dictionary<int, List<Starsaward>>();
 	/// <summary>
-	/// The name argument is stored as itemID.
+	/// Adds one award row to those of id.
 	/// </summary>
-	public static void Init(int id, int level, int name, int num, int stars)
+	public static void Init(int id, int level, int itemID, int num, int stars)
 	{
 		List<Starsaward> list = getawarddata(id);
 		if(list == null){
 			list = new List<Starsaward>();
 			awards.Add(id,list);
 		}
-		Starsaward data = new Starsaward(id,level,name,num,stars);
+		Starsaward data = new Starsaward(id,level,itemID,num,stars);
 		list.Add(data);
 	}
 	public static List<Starsaward> getawarddata(int id){
