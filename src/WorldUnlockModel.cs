@@ -29,8 +29,8 @@ public class WorldUnlockModel
     {
         using (System.IO.MemoryStream ms = e.data)
         {
-            CMD_RES_121.CMD_RES_121 friends = ProtoBuf.Serializer.Deserialize<CMD_RES_121.CMD_RES_121>(ms);
-            WorldUnlockModel.friends = friends.friends;
+            CMD_RES_121.CMD_RES_121 response = ProtoBuf.Serializer.Deserialize<CMD_RES_121.CMD_RES_121>(ms);
+            WorldUnlockModel.friends = response.friends;
             EventDispatcher.Instance().DispatchEvent(ModuleEvent.GET_HELP_FRIENDS, WorldUnlockModel.friends);
         }
     }
