@@ -150,17 +150,17 @@ public class EnergyManager : MonoBehaviour
     private void initData()
     {
         // 每天清零的数据
-        DateTime ndt = DateTime.Now;
-        DateTime dt = DateTimeUtil.ConvertTimeByUnix((int)UserModel.lastClearTime);
+        DateTime now = DateTime.Now;
+        DateTime lastClear = DateTimeUtil.ConvertTimeByUnix((int)UserModel.lastClearTime);
 
-        int DayDif = DateTimeUtil.DaysBetweenTwoDate(dt, ndt);
+        int DayDif = DateTimeUtil.DaysBetweenTwoDate(lastClear, now);
 		if(DayDif > 0)
 		{
             FriendManager.ResetFriendGetEnergy();
             FriendManager.ResetFriendSendEnergy();
             FriendManager.ResetFriendRequestEnergy();
             FriendManager.ResetRequestHelp();
-            SqliteManager.Instance.UpdateUserLastClearTime(Convert.ToInt32(DateTimeUtil.GetUnixTime(ndt)));
+            SqliteManager.Instance.UpdateUserLastClearTime(Convert.ToInt32(DateTimeUtil.GetUnixTime(now)));
             SqliteManager.Instance.DeleteShopLogs();
             SqliteManager.Instance.UpdateUserEverydaySale(string.Empty);
 		}
