@@ -41,48 +41,46 @@ public class MapGuideData
 	public void ParseHoleGrid(int step,string holeStr)
 	{
 		if (holeStr != null) {
-			string[] tmpStrArr = holeStr.Split (';');
-			UnityEngine.Vector2[] tmpHoleGridArr = new UnityEngine.Vector2[tmpStrArr.Length];
-			for (int i =0;i<tmpStrArr.Length;i++){
-				string[] tmpStr = tmpStrArr[i].Split(',');
+			string[] gridStrs = holeStr.Split (';');
+			UnityEngine.Vector2[] holeGrids = new UnityEngine.Vector2[gridStrs.Length];
+			for (int i =0;i<gridStrs.Length;i++){
+				string[] coords = gridStrs[i].Split(',');
 				// Config coordinates are 1-based; "2,3" becomes grid (1,2).
-				UnityEngine.Vector2 tmpHoleGrid = new UnityEngine.Vector2(float.Parse(tmpStr[0])-1,float.Parse(tmpStr[1])-1);
-				tmpHoleGridArr[i] = tmpHoleGrid;
+				holeGrids[i] = new UnityEngine.Vector2(float.Parse(coords[0])-1,float.Parse(coords[1])-1);
 			}
 			// A null string leaves the step out, and the getters then return an empty array for
 			// it.
-			_holeDic.Add (step, tmpHoleGridArr);
+			_holeDic.Add (step, holeGrids);
 		}
 	}
 	public void ParseLimitGrid(int step,string limitStr)
 	{
 		if (limitStr != null) {
-			string[] tmpStrArr = limitStr.Split (';');
-			Vector2[] tmpLimitGridArr = new Vector2[tmpStrArr.Length];
-			for (int i =0;i<tmpStrArr.Length;i++){
-				string[] tmpStr = tmpStrArr[i].Split(',');
-				Vector2 tmpLimitGrid = new Vector2(float.Parse(tmpStr[0])-1,float.Parse(tmpStr[1])-1);
-				tmpLimitGridArr[i] = tmpLimitGrid;
+			string[] gridStrs = limitStr.Split (';');
+			Vector2[] limitGrids = new Vector2[gridStrs.Length];
+			for (int i =0;i<gridStrs.Length;i++){
+				string[] coords = gridStrs[i].Split(',');
+				limitGrids[i] = new Vector2(float.Parse(coords[0])-1,float.Parse(coords[1])-1);
 			}
-			_limitDic.Add (step, tmpLimitGridArr);
+			_limitDic.Add (step, limitGrids);
 		}
 	}
 
 	public Vector2[] GetHoleGrids(int step){
-		Vector2[] tmpHoleGridArr;
-		_holeDic.TryGetValue(step, out tmpHoleGridArr);
-		if (tmpHoleGridArr == null) {
-			tmpHoleGridArr = new Vector2[0];
+		Vector2[] holeGrids;
+		_holeDic.TryGetValue(step, out holeGrids);
+		if (holeGrids == null) {
+			holeGrids = new Vector2[0];
 		}
-		return tmpHoleGridArr;
+		return holeGrids;
 	}
 
 	public Vector2[] GetLimitGrids(int step){
-		Vector2[] tmpLimitGridArr;
-		_limitDic.TryGetValue(step, out tmpLimitGridArr);
-		if (tmpLimitGridArr == null) {
-			tmpLimitGridArr = new Vector2[0];
+		Vector2[] limitGrids;
+		_limitDic.TryGetValue(step, out limitGrids);
+		if (limitGrids == null) {
+			limitGrids = new Vector2[0];
 		}
-		return tmpLimitGridArr;
+		return limitGrids;
 	}
 }
