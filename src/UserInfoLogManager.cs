@@ -49,15 +49,15 @@ public class UserInfoLogManager
 
     public static List<UserInfoLog> GetUserInfoLogs()
     {
-        List<UserInfoLog> temp = new List<UserInfoLog>();
+        List<UserInfoLog> list = new List<UserInfoLog>();
         foreach (System.Collections.Generic.KeyValuePair<ulong, UserInfoLog> item in userInfoLogs)
         {
 
             if (item.Value.state == 0)
             {
-                temp.Add(item.Value);
+                list.Add(item.Value);
             }
         }
-        return temp;
+        return list;
     }
 }
