@@ -18,8 +18,7 @@ public class SignConfig : MonoBehaviour {
 			list = new List<RewardData>();
 			_dic.Add(index,list);
 		}
-		RewardData data = new RewardData(type,num);
-		list.Add(data);
+		list.Add(new RewardData(type,num));
 	}
 	/// <summary>
 	/// Returns null for a day with no rewards.

@@ -16,8 +16,7 @@ public class StarsawardManager
 			list = new List<Starsaward>();
 			awards.Add(id,list);
 		}
-		Starsaward data = new Starsaward(id,level,itemID,num,stars);
-		list.Add(data);
+		list.Add(new Starsaward(id,level,itemID,num,stars));
 	}
 	public static List<Starsaward> getawarddata(int id){
 		List<Starsaward> list;

@@ -29,8 +29,7 @@ public class WorldMapDataManager
 		if(CanUnlock((int)UserModel.OpenWorldID + 1)){
 			id -= 1;
 		}
-		int worldID = WorldMapDataManager.GetWorldMapByLevel(id);
-		return worldID;
+		return WorldMapDataManager.GetWorldMapByLevel(id);
 	}
 
 	/// <summary>
