@@ -2418,7 +2418,7 @@ public class GameController : MonoBehaviour
             // With a single goal, the chance of a target hint grows as that goal gets done. For
             // example, with 10 wanted and 3 left on the board, a draw above 3 (about 70 %) points
             // at a target, and otherwise a swap is hinted.
-            if ((int)UnityEngine.Random.Range(0, MainController.goalList[0].count) > remainCnt)
+            if (UnityEngine.Random.Range(0, MainController.goalList[0].count) > remainCnt)
             {
               ShowTargetHint();
             }
@@ -3559,10 +3559,10 @@ public class GameController : MonoBehaviour
       for (int x = 0; x < 9; x++)
       {
         //还原位置
-        if ( HasElement(x, y) && mElements[x, y].transform.localPosition != new Vector3((float)x, (float)y, -1.0f) )
+        if ( HasElement(x, y) && mElements[x, y].transform.localPosition != new Vector3(x, y, -1.0f) )
         {
           Element elem = mElements[x, y].GetComponent<Element>();
-          elem.MoveOut(new Vector3((float)x, (float)y, -1.0f));//归位掉落元素        
+          elem.MoveOut(new Vector3(x, y, -1.0f));//归位掉落元素        
         }
       }// for x
     }// for y
@@ -4131,8 +4131,8 @@ public class GameController : MonoBehaviour
     UM.FinishLevel();
     Dictionary<string, string> param = new Dictionary<string, string>();
     param.Add("level", lastSceneid.ToString());
-    UM.Event("battle_score", param, (int)score);
-    UM.Event("battle_star", param, (int)star);
+    UM.Event("battle_score", param, score);
+    UM.Event("battle_star", param, star);
 
     param.Clear();
     param.Add("star", star.ToString());
@@ -5624,7 +5624,7 @@ public class GameController : MonoBehaviour
     // Pixels over valid cells are opaque and the rest transparent, so the panel clips elements
     // falling in from above.
     int height = width + 2 * gridSize;
-    UnityEngine.Texture2D texture2 = new UnityEngine.Texture2D((int)width, (int)height, UnityEngine.TextureFormat.Alpha8, false);
+    UnityEngine.Texture2D texture2 = new UnityEngine.Texture2D(width, height, UnityEngine.TextureFormat.Alpha8, false);
     UnityEngine.Color color = UnityEngine.Color.black;
     for (int line = 0; line < height; line++)
     {
