@@ -4512,7 +4512,7 @@ public class GameController : MonoBehaviour
       UISprite sprRole = goRole.GetComponent<UISprite>();
       sprRole.atlas = role.atlas;
 
-      if (MainController.goalList[i].type == 11)
+      if (MainController.goalList[i].type == (int)GOALTYPE.G_TYPE_ICE)
       {
         sprRole.atlas = ResourceManager.inst.LoadComponent<UIAtlas>("atlas/newgui");
         sprRole.spriteName = "role08";
