@@ -3003,7 +3003,7 @@ public class GameController : MonoBehaviour
 
   private bool ShiftElementsDown(int x, int sy)
   {
-    bool flag = false;
+    bool moved = false;
     // The nearest movable element above, across empty cells, is pulled down. Only one element
     // moves per call, and a fixed element or a curtain stops the search.
     for (int i = sy - 1; i >= 0; i--)
@@ -3035,19 +3035,19 @@ public class GameController : MonoBehaviour
 
       mElements[x, sy] = elem;
       elem.Move(x, i, x, sy);
-      flag = true;
+      moved = true;
 
       mElements[x, i] = null;
       break;//only one element per time
     }
 
-    return flag;
+    return moved;
   }
 
   private bool ShiftSideElementsDown(int x, int y)
   {
-    int offset1 = x + 1;
-    int offset2 = y - 1;
+    int fromX = x + 1;
+    int fromY = y - 1;
     bool goLeftDown = true;
     bool goRightDown = true;
 
@@ -3065,7 +3065,7 @@ public class GameController : MonoBehaviour
     {
       // The upper right neighbour is tried first. The upper left is used only when that side is
       // blocked or holds nothing movable.
-      elem = GetElement(offset1, offset2);
+      elem = GetElement(fromX, fromY);
       if (elem == null || elem.moving || !elem.canmove)
       {
         goLeftDown = false;
@@ -3074,7 +3074,7 @@ public class GameController : MonoBehaviour
 
     if (!goLeftDown)
     {
-      offset1 = x - 1;
+      fromX = x - 1;
       if ((HasCurtain(x, y, x - 1, y) && HasCurtain(x, y, x, y - 1)) ||
       (HasCurtain(x - 1, y - 1, x - 1, y) && HasCurtain(x - 1, y - 1, x, y - 1)) ||
       (HasCurtain(x, y, x - 1, y) && HasCurtain(x - 1, y - 1, x, y - 1)) ||
@@ -3085,7 +3085,7 @@ public class GameController : MonoBehaviour
 
       if (goRightDown)
       {
-        elem = GetElement(offset1, offset2);
+        elem = GetElement(fromX, fromY);
         if (elem == null || elem.moving || !elem.canmove)
         {
           goRightDown = false;
@@ -3099,14 +3099,14 @@ public class GameController : MonoBehaviour
     }
 
     mElements[x, y] = elem;
-    elem.Move(offset1, offset2, x, y);
-    mElements[offset1, offset2] = null;
+    elem.Move(fromX, fromY, x, y);
+    mElements[fromX, fromY] = null;
     return true;
   }
 
   public bool CheckVerticalFalling()
   {
-    bool flag = false;
+    bool falling = false;
 
     //下落现有元素
     for (int y = 8; y >= 0; y--)
@@ -3125,7 +3125,7 @@ public class GameController : MonoBehaviour
           {
             if (ShiftElementsDown(x, y))
             {
-              flag = true;
+              falling = true;
             }
           }
         }
@@ -3144,7 +3144,7 @@ public class GameController : MonoBehaviour
                 mElements[tx, ty] = elem;
                 elem.PortTo(x, y, tx, ty);
                 mElements[x, y] = null;
-                flag = true;
+                falling = true;
               }
             }
           }
@@ -3228,7 +3228,7 @@ public class GameController : MonoBehaviour
 
                 mElements[x, y + i] = elem;
                 elem.Move(x, y + i);
-                flag = true;
+                falling = true;
 
                 offset = offset + (-gridSize);
               }
@@ -3240,15 +3240,15 @@ public class GameController : MonoBehaviour
 
     else
     {
-      flag = true;
+      falling = true;
     }
 
-    return flag;
+    return falling;
   }
 
   public bool CheckForFallingElements()
   {
-    bool flag = CheckVerticalFalling();
+    bool falling = CheckVerticalFalling();
 
     for (int x = 8; x >= 0; x--)
     {
@@ -3273,19 +3273,19 @@ public class GameController : MonoBehaviour
           {
             if (ShiftSideElementsDown(x, y))
             {
-              flag = true;
+              falling = true;
             }
           }
         }
       } // for y
     } // for x
-    return flag;
+    return falling;
   }
 
   private bool CheckSideFalling()
   {
     //下落现有元素
-    bool flag = false;
+    bool falling = false;
     for (int x = 8; x >= 0; x--)
     {
       bool lastOK = false;
@@ -3313,7 +3313,7 @@ public class GameController : MonoBehaviour
           {
             if (ShiftSideElementsDown(x, y))
             {
-              flag = true;
+              falling = true;
               lastOK = false;
             }
             continue;
@@ -3324,7 +3324,7 @@ public class GameController : MonoBehaviour
           {
             if (ShiftSideElementsDown(x, y))
             {
-              flag = true;
+              falling = true;
             }
             else
             {
@@ -3338,7 +3338,7 @@ public class GameController : MonoBehaviour
         }
       } // for y
     } // for x
-    return flag;
+    return falling;
   }
 
   /// <summary>
