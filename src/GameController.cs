@@ -4583,8 +4583,8 @@ public class GameController : MonoBehaviour
           continue;
         }
 
-        Vector3 dclodpos = TheEffectBorad.InverseTransformPoint(CatAnimator.transform.position);
-        item.tw.to = dclodpos;
+        Vector3 catPos = TheEffectBorad.InverseTransformPoint(CatAnimator.transform.position);
+        item.tw.to = catPos;
       }
     }
   }
@@ -4825,36 +4825,36 @@ public class GameController : MonoBehaviour
       item.effectid = effectid;
       mU3DAnimations.Add(item);
 
-      Animator can = go.GetComponent<Animator>();
-      UISpriteAnimation spancan = go.GetComponent<UISpriteAnimation>();
+      Animator animator = go.GetComponent<Animator>();
+      UISpriteAnimation spriteAni = go.GetComponent<UISpriteAnimation>();
       // When an object carries both an Animator and a sprite animation, the longer one decides
       // when the effect is over.
-      if (can != null && spancan != null)
+      if (animator != null && spriteAni != null)
       {
-        if (can.HasState(0, 0))
+        if (animator.HasState(0, 0))
         {
-          AnimatorStateInfo info = can.GetCurrentAnimatorStateInfo(0);
-          if (info.length > spancan.duration)
+          AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
+          if (info.length > spriteAni.duration)
           {
-            item.ani = can;
+            item.ani = animator;
           }
           else
           {
-            item.spani = spancan;
+            item.spani = spriteAni;
           }
         }
         else
         {
-          item.spani = spancan;
+          item.spani = spriteAni;
         }
       }
-      else if (can != null)
+      else if (animator != null)
       {
-        item.ani = can;
+        item.ani = animator;
       }
       else
       {
-        item.spani = spancan;
+        item.spani = spriteAni;
       }
     }
 
@@ -5068,16 +5068,16 @@ public class GameController : MonoBehaviour
       // Effect* calls have all finished.
       if (item.holdtime <= 0f && IsAnimationStopped(item))
       {
-        bool modifyFinish = false;
+        bool modifyRunning = false;
         foreach (Behaviour beh in item.modifies)
         {
           if (beh.enabled)
           {
-            modifyFinish = true;
+            modifyRunning = true;
           }
         }
 
-        if (!modifyFinish)
+        if (!modifyRunning)
         {
           item.obj.gameObject.SetActive(false);
           item.active = false;
@@ -6385,12 +6385,12 @@ public class GameController : MonoBehaviour
 
   public void OnSwapTryEnd(GameObject elem)
   {
-    var tid = elem.GetComponent<iTween>();
+    var tween = elem.GetComponent<iTween>();
     // The ping-pong tween calls back at each end. It is destroyed only when back at the start
     // (percentage 0), and SWAPTRYING then finishes.
-    if (tid.percentage == 0)
+    if (tween.percentage == 0)
     {
-      Destroy(tid);
+      Destroy(tween);
     }
   }
 
