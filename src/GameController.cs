@@ -5549,9 +5549,9 @@ public class GameController : MonoBehaviour
       GameObject go = ResourceManager.inst.InstantiatePrefab("gui/icecreamdrop", mapForground);
 
       mIceContainer[col] = go.GetComponent<Animator>();
-      Vector2 ret = GetPos(col, row + 1);
-      ret.y -= 28.0f;
-      go.transform.localPosition = ret;
+      Vector2 icePos = GetPos(col, row + 1);
+      icePos.y -= 28.0f;
+      go.transform.localPosition = icePos;
       go.transform.localScale = Vector3.one;
     }
   }
@@ -5624,23 +5624,23 @@ public class GameController : MonoBehaviour
     // Pixels over valid cells are opaque and the rest transparent, so the panel clips elements
     // falling in from above.
     int height = width + 2 * gridSize;
-    UnityEngine.Texture2D texture2 = new UnityEngine.Texture2D(width, height, UnityEngine.TextureFormat.Alpha8, false);
+    UnityEngine.Texture2D maskTexture = new UnityEngine.Texture2D(width, height, UnityEngine.TextureFormat.Alpha8, false);
     UnityEngine.Color color = UnityEngine.Color.black;
     for (int line = 0; line < height; line++)
     {
-      for (int pow = 0; pow < width; pow++)
+      for (int px = 0; px < width; px++)
       {
-        int pixs = pow / gridSize;
-        int line2 = line / gridSize;
+        int cellX = px / gridSize;
+        int cellY = line / gridSize;
         if (line == 0 || line == 10)
         {
           color.a = 0.0f;
-          texture2.SetPixel(pow, line, color);
+          maskTexture.SetPixel(px, line, color);
         }
         else
         {
-          line2 -= 1;
-          if (IsInvalid(9 - pixs - 1, 9 - line2 - 1))
+          cellY -= 1;
+          if (IsInvalid(9 - cellX - 1, 9 - cellY - 1))
           {
             color.a = 0.0f;
           }
@@ -5649,14 +5649,14 @@ public class GameController : MonoBehaviour
             color.a = 1.0f;
           }
 
-          texture2.SetPixel(pow, line, color);
+          maskTexture.SetPixel(px, line, color);
         }
       }
     }
 
-    texture2.Apply();
+    maskTexture.Apply();
     UIPanel panel = gamePane.GetComponent<UIPanel>();
-    panel.clipTexture = texture2;
+    panel.clipTexture = maskTexture;
   }
 
   /// <summary>
