@@ -1625,8 +1625,8 @@ public class GameController : MonoBehaviour
 
       // Parent children 0, 2 and 3 are overlays, such as the layer background, that the previous
       // owner may have left on. The element itself is child 1.
-      Transform obj = objRoleParent.transform.GetChild(0);
-      obj.gameObject.SetActive(false);
+      Transform layerBg = objRoleParent.transform.GetChild(0);
+      layerBg.gameObject.SetActive(false);
       Transform forkParent = objRoleParent.transform.GetChild(2);
       forkParent.gameObject.SetActive(false);
       Transform fork = objRoleParent.transform.GetChild(3);
@@ -1946,10 +1946,10 @@ public class GameController : MonoBehaviour
     // The element is placed into the board here. The caller's second assignment writes the same
     // object again.
     mElements[x,y] = elem;
-    Transform pos = elem.transform.parent.transform;
+    Transform root = elem.transform.parent.transform;
     // Only the height is replaced by the spawn offset. The element then falls from above into its
     // target cell instead of appearing in place.
-    pos.localPosition = new Vector3(pos.localPosition.x, offset, pos.localPosition.z);
+    root.localPosition = new Vector3(root.localPosition.x, offset, root.localPosition.z);
     onCreateElement.Call(x, y, t, elem.mTripletRole.role);
 
     return elem;
@@ -2823,7 +2823,7 @@ public class GameController : MonoBehaviour
       return true;
     }
 
-    List<ElementBottom> btnList = new List<ElementBottom>();
+    List<ElementBottom> bottoms = new List<ElementBottom>();
     for (yValue = 0; yValue < 9; yValue++)
     {
       for (xValue = 0; xValue < 9; xValue++)
@@ -2833,15 +2833,15 @@ public class GameController : MonoBehaviour
           int eleType = mElementsBottom[xValue, yValue].mTripletRole.type;
           if (eleType == 61 || eleType == 11)
           {
-            btnList.Add(mElementsBottom[xValue, yValue]);
+            bottoms.Add(mElementsBottom[xValue, yValue]);
           }
         }
       }
     }
 
-    if (btnList.Count > 0)
+    if (bottoms.Count > 0)
     {
-      btnList[UnityEngine.Random.Range(0, btnList.Count)].PlayU3DAnimation("lessbottomtip");
+      bottoms[UnityEngine.Random.Range(0, bottoms.Count)].PlayU3DAnimation("lessbottomtip");
       return true;
     }
 
@@ -4398,11 +4398,11 @@ public class GameController : MonoBehaviour
       spriteAni.namePrefix = "";
     spriteAni.loop = false;
 
-    SpriteAnimationItem item2 = new SpriteAnimationItem();
-    item2.active = true;
-    item2.ani = spriteAni;
-    item2.atlas = atlas;
-    mSpriteAnimations.Add(item2);
+    SpriteAnimationItem newItem = new SpriteAnimationItem();
+    newItem.active = true;
+    newItem.ani = spriteAni;
+    newItem.atlas = atlas;
+    mSpriteAnimations.Add(newItem);
 
     return spriteAni;
   }
@@ -5929,14 +5929,14 @@ public class GameController : MonoBehaviour
             rands.Add(count);
           }
 
-          int backx;
+          int swapIndex;
           // Range excludes count, so no element keeps its own place in a single shuffle.
           for (count = rotqueue.Count - 1; count > 0; count--)
           {
-            backx = UnityEngine.Random.Range(0, count);
+            swapIndex = UnityEngine.Random.Range(0, count);
             int temp = rands[count];
-            rands[count] = rands[backx];
-            rands[backx] = temp;
+            rands[count] = rands[swapIndex];
+            rands[swapIndex] = temp;
           }
 
           for (count = 0; count < rands.Count; count++)
