@@ -2596,14 +2596,13 @@ public class GameController : MonoBehaviour
 
   private bool ShowRandomHintHoriz(int tx, int ty)
   {
-    int tmpY = ty;
     int count = 1;
     int prevStart = 0;
     int prevEnd = -1;
     for (int x = 1; x < 9; x++)
     {
-      if (HasTripletElement(x, tmpY) && HasTripletElement((x - 1), tmpY) && 
-          CheckCascadeType(mElements[x, tmpY].cascadeType, mElements[(x - 1), tmpY].cascadeType))
+      if (HasTripletElement(x, ty) && HasTripletElement((x - 1), ty) && 
+          CheckCascadeType(mElements[x, ty].cascadeType, mElements[(x - 1), ty].cascadeType))
       {
         count++;
         prevEnd = x;
@@ -2615,7 +2614,7 @@ public class GameController : MonoBehaviour
           for (int i = prevStart; i <= prevEnd; ++i)
           {
             // Hints only play the "tip" animation. The board is left as it is.
-            mElements[i, tmpY].PlayU3DAnimation("tip");
+            mElements[i, ty].PlayU3DAnimation("tip");
           }
 
           return true;
@@ -2633,7 +2632,7 @@ public class GameController : MonoBehaviour
     {
       for (int i = prevStart; i <= prevEnd; ++i)
       {
-        mElements[i, tmpY].PlayU3DAnimation("tip");
+        mElements[i, ty].PlayU3DAnimation("tip");
       }
       return true;
     }
@@ -2643,14 +2642,13 @@ public class GameController : MonoBehaviour
 
   private bool ShowRandomHintVert(int tx, int ty)
   {
-    int tmpX = tx;
     int count = 1;
     int prevStart = 0;
     int prevEnd = -1;
     for (int y = 1; y < 9; y++)
     {
-      if (HasTripletElement(tmpX, y) && HasTripletElement(tmpX, (y - 1)) &&
-          CheckCascadeType(mElements[tmpX, y].cascadeType, mElements[tmpX, (y - 1)].cascadeType))
+      if (HasTripletElement(tx, y) && HasTripletElement(tx, (y - 1)) &&
+          CheckCascadeType(mElements[tx, y].cascadeType, mElements[tx, (y - 1)].cascadeType))
       {
         count++;
         prevEnd = y;
@@ -2661,7 +2659,7 @@ public class GameController : MonoBehaviour
         {
           for (int i = prevStart; i <= prevEnd; ++i)
           {
-            mElements[tmpX, i].PlayU3DAnimation("tip");
+            mElements[tx, i].PlayU3DAnimation("tip");
           }
 
           return true;
@@ -2676,7 +2674,7 @@ public class GameController : MonoBehaviour
       {
         for (int i = prevStart; i <= prevEnd; ++i)
         {
-          mElements[tmpX, i].PlayU3DAnimation("tip");
+          mElements[tx, i].PlayU3DAnimation("tip");
         }
         return true;
       }
@@ -6607,7 +6605,7 @@ public class GameController : MonoBehaviour
       mElementsTop[tx, ty] = curElement;//交换位置(不需要交换，覆盖)
       curElement.Move(tx, ty);
       curElement.PlayAnimation("move", 12, true);
-      GameObject gotmp = curElement.gameObject;
+      GameObject go = curElement.gameObject;
       // The heading is the angle from source to target. It is turned 180° when moving left and 90°
       // more to match the art, then wrapped into ±180.
       float angle = Mathf.Atan(((float)(fy - ty)) / (fx - tx)) / Mathf.PI * 180;
@@ -6617,7 +6615,7 @@ public class GameController : MonoBehaviour
       {
         angle -= 360f;
       }
-      TweenRotation.Begin(gotmp, 0.5f, Quaternion.Euler(0, 0, angle));
+      TweenRotation.Begin(go, 0.5f, Quaternion.Euler(0, 0, angle));
     }
 
     // 清理原始顶层对象
