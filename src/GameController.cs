@@ -4646,9 +4646,9 @@ public class GameController : MonoBehaviour
       BattleUI.instObj.SetScorePrograss(res);
 
       //猫的状态切换
-      float aniTime1 = CatAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+      float catAniTime = CatAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
-      if (aniTime1 >= 1.0f || aniTime1 == 0.0f)
+      if (catAniTime >= 1.0f || catAniTime == 0.0f)
       {
         CatAnimator.enabled = true;
         CatAnimator.Play("catface", 0, 0);
