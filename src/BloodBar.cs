@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class BloodBar : MonoBehaviour {
 	public GameObject bloodBar;
-	private int oheight;
+	private int fullWidth;
 	// Use this for initialization
 	void Start () {
-		oheight = bloodBar.GetComponent<UISprite> ().width;
+		fullWidth = bloodBar.GetComponent<UISprite> ().width;
 	}
 	
 	// 更新血量
 	public void SetValue(float per)
 	{
-		int height=(int)(per*oheight);
+		int width=(int)(per*fullWidth);
 		bloodBar.transform.localPosition = 
-			new Vector3(height-oheight, 0, 0);
+			new Vector3(width-fullWidth, 0, 0);
 	}
 }
