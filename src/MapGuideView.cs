@@ -26,9 +26,9 @@ public class MapGuideView : MonoBehaviour
 		}
 		// The prefab name is "stage<scene>-<step>", so every configured step needs a matching
 		// prefab.
-		GameObject okm = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage"+sceneID + "-" + step, btnPanel, null);
-		okm.SetActive (true);
-		Transform handTrans = okm.transform.Find ("guidehand");
+		GameObject stageObj = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage"+sceneID + "-" + step, btnPanel, null);
+		stageObj.SetActive (true);
+		Transform handTrans = stageObj.transform.Find ("guidehand");
 
 		if(handTrans != null){
 			Animator handAnimController = handTrans.GetComponent<Animator>() ;
@@ -39,7 +39,7 @@ public class MapGuideView : MonoBehaviour
 			}
 		}
 
-		Transform bgTransform = okm.transform.Find ("bg");
+		Transform bgTransform = stageObj.transform.Find ("bg");
 		if (bgTransform != null) {
 			// The prefab's bg is hidden; the back panel's mask shows the dimming instead.
 			bgTransform.GetComponent<UISprite> ().alpha = 0;
@@ -189,16 +189,16 @@ public class MapGuideView : MonoBehaviour
 		for(int i=0,n=btnPanel.childCount;i<n;i++){
 			UnityEngine.GameObject.Destroy (btnPanel.GetChild (i).gameObject);
 		}
-		GameObject okm = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage"+sceneID + "-" + step, btnPanel, null);
-		okm.SetActive (true);
-		Transform handTrans = okm.transform.Find ("guidehand");
+		GameObject stageObj = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage"+sceneID + "-" + step, btnPanel, null);
+		stageObj.SetActive (true);
+		Transform handTrans = stageObj.transform.Find ("guidehand");
 		
 		if(handTrans != null){
 			Animator handAnimController = handTrans.GetComponent<Animator>() ;
 			handAnimController.Play ("guidehand");
 		}
 		UIPanel uiPanel = backPanel.GetComponent<UIPanel> ();
-		Transform bgTransform = okm.transform.Find ("bg");
+		Transform bgTransform = stageObj.transform.Find ("bg");
 		if (bgTransform != null) {
 			DrawRect(uiPanel,bgTransform,_position,_width,_height);
 		}else{

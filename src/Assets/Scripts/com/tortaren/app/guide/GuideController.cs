@@ -70,12 +70,12 @@ namespace Assets.Scripts.com.tortaren.app.guide
 				for(int i = 0 , n = stagePanel.childCount ; i<n;i++){
 					UnityEngine.GameObject.Destroy (stagePanel.GetChild (i).gameObject);
 				}
-				GameObject okm = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage" + SceneID, stagePanel, null);
+				GameObject stageObj = ResourceManager.inst.InstantiatePrefab ("gui/guide/stage" + SceneID, stagePanel, null);
 				if(SceneID ==3){
 					backPanel.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.None;
 				}
-				okm.SetActive (true);
-				okm.transform.Find ("bg").GetComponent<UISprite> ().width = backPanel.transform.Find ("bg").GetComponent<UISprite> ().width;
+				stageObj.SetActive (true);
+				stageObj.transform.Find ("bg").GetComponent<UISprite> ().width = backPanel.transform.Find ("bg").GetComponent<UISprite> ().width;
 				UIEventListener.Get (btnPanel.gameObject).onClick = delegate(GameObject button) {
 					GameController.instObj._holeGrids = null;
 					CacheGUI.inst.CloseGuid();
