@@ -79,16 +79,16 @@ public class MapGuideView : MonoBehaviour
 			}
 			// Half a cell, used to widen the board bounds out to the cell edges rather than the
 			// cell centres.
-			Vector2 vector = new Vector2(GameController.gridSize*0.5f,GameController.gridSize*0.5f);//偏移值
+			Vector2 halfCell = new Vector2(GameController.gridSize*0.5f,GameController.gridSize*0.5f);//偏移值
 			Vector2 tmpGetPos = GameController.GetPos(GameController.gridSize-1,GameController.gridSize-1);
 			Vector2 tmpPoint2 = GameController.instObj.TheBoard.TransformPoint(tmpGetPos.x,tmpGetPos.y, 0f);
 			Vector2 tmpPoint3 = transform.root.InverseTransformPoint(tmpPoint2.x, tmpPoint2.y, 0f);
-			tmpPoint3 -= vector;
+			tmpPoint3 -= halfCell;
 			
 			tmpGetPos = GameController.GetPos(0,0);
 			tmpPoint2 = GameController.instObj.TheBoard.TransformPoint(tmpGetPos.x,tmpGetPos.y, 0f);
 			Vector2 tmpPoint4 = transform.root.InverseTransformPoint(tmpPoint2.x, tmpPoint2.y, 0f);
-			tmpPoint4 += vector;
+			tmpPoint4 += halfCell;
 			
 			Color color = Color.black;
 			int tmpHalfWidth = width/2;
@@ -97,8 +97,8 @@ public class MapGuideView : MonoBehaviour
 			for (int y= 0; y<height;y++){
 				for (int x = 0; x < width; x++){
 					bool isHole = false;
-					int tmpX = (int)x-tmpHalfWidth;
-					int tmpY = (int)y-tmpHalfHeight;
+					int tmpX = x-tmpHalfWidth;
+					int tmpY = y-tmpHalfHeight;
 					// Maps a texel to UI units: texel (0,0) becomes (-360,-640).
 					tmpX *= 4;
 					tmpY *= 4;
@@ -216,8 +216,8 @@ public class MapGuideView : MonoBehaviour
 		int tmpHalfHeight = height /2;
 		for (int y= 0; y<height;y++){
 			for (int x = 0; x < width; x++){
-				int tmpX = (int)x-tmpHalfWidth;
-				int tmpY = (int)y-tmpHalfHeight;
+				int tmpX = x-tmpHalfWidth;
+				int tmpY = y-tmpHalfHeight;
 				tmpX *= 4;
 				tmpY *= 4;
 				if(tmpX >= _position.x - _width/2 && tmpX <= _position.x + _width/2 && tmpY >= _position.y - _height/2 && tmpY <=_position.y + _height/2 ){
