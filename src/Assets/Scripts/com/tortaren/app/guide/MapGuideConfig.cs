@@ -34,29 +34,29 @@ namespace Assets.Scripts.com.tortaren.app.guide
 		 * 获取地图引导的带镂空区域的坐标数组
 		 ***/
 		public static Vector2[] GetHoleGrids(int sceneID,int step){
-			Vector2[] tmpRetrunArr;
+			Vector2[] tmpReturnArr;
 			MapGuideData mapGuide = getData(sceneID);
 			if(mapGuide != null){
-				tmpRetrunArr = mapGuide.GetHoleGrids(step);
+				tmpReturnArr = mapGuide.GetHoleGrids(step);
 			}else{
-				tmpRetrunArr = new Vector2[0];
+				tmpReturnArr = new Vector2[0];
 			}
-			return tmpRetrunArr;
+			return tmpReturnArr;
 		}
 	
 		public static Vector2[] GetLimitGrids(int sceneID,int step){
-			Vector2[] tmpRetrunArr;
+			Vector2[] tmpReturnArr;
 			MapGuideData mapGuide = getData(sceneID);
 			if(mapGuide != null){
-				tmpRetrunArr = mapGuide.GetLimitGrids(step);
+				tmpReturnArr = mapGuide.GetLimitGrids(step);
 			}else{
-				tmpRetrunArr = new Vector2[0];
+				tmpReturnArr = new Vector2[0];
 			}
-			return tmpRetrunArr;
+			return tmpReturnArr;
 		}
 	
 		public static int IsMoveRight(int sceneID,int step){
-			int tmpRetrunValue = 0;
+			int tmpReturnValue = 0;
 			MapGuideData mapGuide = getData(sceneID);
 			string[] tmpIsMoveRightArr;
 			if(mapGuide != null){
@@ -69,13 +69,13 @@ namespace Assets.Scripts.com.tortaren.app.guide
 			// Steps are 1-based; a step beyond the array gives 0, but step 0 or an empty flag
 			// string throws on parse.
 			if(step <= tmpIsMoveRightArr.Length){
-				tmpRetrunValue = int.Parse(tmpIsMoveRightArr[step - 1]);
+				tmpReturnValue = int.Parse(tmpIsMoveRightArr[step - 1]);
 			}
-			return tmpRetrunValue;
+			return tmpReturnValue;
 		}
 	
 		public static int IsClickNext(int sceneID,int step){
-			int tmpRetrunValue = 0;
+			int tmpReturnValue = 0;
 			MapGuideData mapGuide = getData(sceneID);
 			string[] tmpIsClickNextArr;
 			if(mapGuide != null){
@@ -84,9 +84,9 @@ namespace Assets.Scripts.com.tortaren.app.guide
 				tmpIsClickNextArr = new string[1];
 			}
 			if(step <= tmpIsClickNextArr.Length){
-				tmpRetrunValue = int.Parse(tmpIsClickNextArr[step-1]);
+				tmpReturnValue = int.Parse(tmpIsClickNextArr[step-1]);
 			}
-			return tmpRetrunValue;
+			return tmpReturnValue;
 		}
 	}
 }
