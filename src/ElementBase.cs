@@ -40,11 +40,11 @@ public abstract class ElementBase: MonoBehaviour {
 			return null;
 		}
 		
-		string od = ani.namePrefix;
+		string oldPrefix = ani.namePrefix;
 		ani.namePrefix = anim;
 		
 		if (ani.frames==0) {
-			ani.namePrefix = od;
+			ani.namePrefix = oldPrefix;
 			return null;
 		}
 
@@ -97,22 +97,22 @@ public abstract class ElementBase: MonoBehaviour {
 	}
 	
 	public	void	BreakAnimation() {
-		UISpriteAnimation ani = null;
+		UISpriteAnimation breakAni = null;
 		// Roles with no "remove" frames in their own atlas fall back to the shared cascade atlas.
 		if (mTripletRole.atlas.GetSprites("remove")==null) {
-			ani = GameController.instObj.PlaySpriteAnimation(mx, my, GameController.instObj.CascadeAtlas, "remove");
+			breakAni = GameController.instObj.PlaySpriteAnimation(mx, my, GameController.instObj.CascadeAtlas, "remove");
 		} else {
-			ani = GameController.instObj.PlaySpriteAnimation(mx, my, mTripletRole.atlas, "remove");
+			breakAni = GameController.instObj.PlaySpriteAnimation(mx, my, mTripletRole.atlas, "remove");
 		}
 		// If no break animation plays, a dead piece disappears at once so that deletion is not
 		// held up.
-		if (ani==null) {
+		if (breakAni==null) {
 			if (mDead) {
 				OnDisappear();
 			}
 			return;
 		}
-		ani.mCallback += () => {
+		breakAni.mCallback += () => {
 			if (mDead) {
 				OnDisappear();
 				return;
