@@ -93,7 +93,7 @@ public class BattleUI : MonoBehaviour
     public void SetBossCurrentBlood(int value)
     {
         this.bossTxt.GetComponent<UILabel>().text = value + string.Empty;
-        this.bossmodle.GetComponent<BloodBar>().SetValue((float)value / (float)this.maxBossBlood);
+        this.bossmodle.GetComponent<BloodBar>().SetValue((float)value / this.maxBossBlood);
     }
 
     public void SetBossMaxBlood(int value)
@@ -340,14 +340,14 @@ public class BattleUI : MonoBehaviour
 
         if (useitem != null)
         {
-            int num = 0;
+            int ownedCount = 0;
             List<Item> items = ItemManager.GetItemsByItemID(itemID);
             foreach (Item item in items)
             {
-                num += (int)item.count;
+                ownedCount += item.count;
             }
 
-            if (num == 0)
+            if (ownedCount == 0)
             {
                 useitem.transform.FindChild("back").GetComponent<UISprite>().spriteName = "itemnum0_bg";
                 useitem.transform.FindChild("num").GetComponent<UILabel>().text = string.Empty;
@@ -355,9 +355,9 @@ public class BattleUI : MonoBehaviour
             else
             {
                 useitem.transform.FindChild("back").GetComponent<UISprite>().spriteName = "itemnum1_bg";
-                if (num <= 99)
+                if (ownedCount <= 99)
                 {
-                    useitem.transform.FindChild("num").GetComponent<UILabel>().text = num + string.Empty;
+                    useitem.transform.FindChild("num").GetComponent<UILabel>().text = ownedCount + string.Empty;
                 }
                 else
                 {
