@@ -38,20 +38,20 @@ public class MainButtomController : MonoBehaviour
 	{
 		// Fraction of energy left, for example 30 of 60 gives 0.5; a max energy of zero makes this
 		// infinity or NaN rather than throwing.
-		double num = Convert.ToDouble(Convert.ToDouble((int)UserModel.energy) / Convert.ToDouble((int)UserModel.getMaxEnergy()));
+		double energyShare = Convert.ToDouble(Convert.ToDouble((int)UserModel.energy) / Convert.ToDouble((int)UserModel.getMaxEnergy()));
 		// Slides the bar left by the empty share of its 112 pixel width, for example 0.5 gives
 		// -56, so a full bar sits at 0 and an empty one at -112.
-		int num2 = (int)((num - 1.0) * 112.0);
+		int barOffset = (int)((energyShare - 1.0) * 112.0);
 		// Clamp keeps the bar in range when energy goes above the max or below zero.
-		if (num2 < -112)
+		if (barOffset < -112)
 		{
-			num2 = -112;
+			barOffset = -112;
 		}
-		else if (num2 > 0)
+		else if (barOffset > 0)
 		{
-			num2 = 0;
+			barOffset = 0;
 		}
-		this.tiliBar.transform.localPosition = new Vector3((float)num2, 0f, 0f);
+		this.tiliBar.transform.localPosition = new Vector3(barOffset, 0f, 0f);
 		this.tiliValue.GetComponent<UILabel>().text = UserModel.energy + "/" + UserModel.getMaxEnergy();
 		this.rmbValue.GetComponent<UILabel>().text = UserModel.rmb + string.Empty;
 		this.moneyValue.GetComponent<UILabel>().text = UserModel.money + string.Empty;
