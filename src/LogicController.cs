@@ -152,28 +152,28 @@ public class LogicController : MonoBehaviour
 			return;
 		}
 		// Stage index inside the current world, e.g. SceneID 25 with first stage 21 gives node 4.
-		int a = GameController.SceneID - WorldMapDataManager.GetData((int)UserModel.currentWorldMap).first;
-		worldPositon = spotNodes[a].transform.localPosition;
-		localToWorldPosition(spotNodes[a]);
+		int nodeIndex = GameController.SceneID - WorldMapDataManager.GetData((int)UserModel.currentWorldMap).first;
+		worldPositon = spotNodes[nodeIndex].transform.localPosition;
+		localToWorldPosition(spotNodes[nodeIndex]);
 		// Shifts the effect origin 10 units right of the node.
 		worldPositon.x += 10;
 		if (SqliteManager.Instance.energyCount > 0)
 		{
 			ResourceManager.inst.InstantiatePrefab("effect/getresource", transform.root);
-			GetResourceEffect.instObj.getResource(3, (int)SqliteManager.Instance.energyCount, worldPositon);
+			GetResourceEffect.instObj.getResource(3, SqliteManager.Instance.energyCount, worldPositon);
 			// Each pending count is cleared once shown, so the effect plays only once per reward.
 			SqliteManager.Instance.energyCount = 0;
 		}
 		if (SqliteManager.Instance.rmbCount > 0)
 		{
 			ResourceManager.inst.InstantiatePrefab("effect/getresource", transform.root);
-			GetResourceEffect.instObj.getResource(1, (int)SqliteManager.Instance.rmbCount, worldPositon);
+			GetResourceEffect.instObj.getResource(1, SqliteManager.Instance.rmbCount, worldPositon);
 			SqliteManager.Instance.rmbCount = 0;
 		}
 		if (SqliteManager.Instance.moneyCount > 0)
 		{
 			ResourceManager.inst.InstantiatePrefab("effect/getresource", transform.root);
-			GetResourceEffect.instObj.getResource(2, (int)SqliteManager.Instance.moneyCount, worldPositon);
+			GetResourceEffect.instObj.getResource(2, SqliteManager.Instance.moneyCount, worldPositon);
 			SqliteManager.Instance.moneyCount = 0;
 		}
 	}
