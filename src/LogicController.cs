@@ -206,11 +206,11 @@ public class LogicController : MonoBehaviour
 		{
 			unlockButton.SetActive(true);
 			expectedButton.SetActive(false);
-			int a = WorldMapDataManager.GetData((int)UserModel.OpenWorldID).unlockstar;
-			int b = BattleManager.GetAllSatr();
+			int unlockStar = WorldMapDataManager.GetData((int)UserModel.OpenWorldID).unlockstar;
+			int allStars = BattleManager.GetAllSatr();
 			// Unlock sprite animates only once the total stars reach the star cost set on the
 			// currently open world.
-			unlockButton.transform.Find("Sprite").GetComponent<Animator>().enabled = b >= a;
+			unlockButton.transform.Find("Sprite").GetComponent<Animator>().enabled = allStars >= unlockStar;
 		}
 		else
 		{
@@ -222,15 +222,15 @@ public class LogicController : MonoBehaviour
 	public void initStarAward()
 	{
 		nowAwards = StarsawardManager.getawarddata((int)UserModel.currentWorldMap);
-		List<int> a = new List<int>();
+		List<int> claimedLevels = new List<int>();
 		// starAward JSON maps a world id to a list of stage levels whose star rewards were already
 		// claimed.
-		JSONNode b = JSONNode.Parse(UserModel.starAward);
-		if (b != null)
+		JSONNode starAwardJson = JSONNode.Parse(UserModel.starAward);
+		if (starAwardJson != null)
 		{
-			a = jsonToList(b[UserModel.currentWorldMap.ToString()].ToString());
+			claimedLevels = jsonToList(starAwardJson[UserModel.currentWorldMap.ToString()].ToString());
 		}
-		bool c = false;
+		bool hasClaimable = false;
 		isGet = new bool[nowAwards.Count];
 		for (int d = 0; d < nowAwards.Count; d++)
 		{
@@ -239,9 +239,9 @@ public class LogicController : MonoBehaviour
 			if (nowAwards[d].stars <= WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap))
 			{
 				isGet[d] = true;
-				for (int e = 0; e < a.Count; e++)
+				for (int e = 0; e < claimedLevels.Count; e++)
 				{
-					if (nowAwards[d].level == a[e])
+					if (nowAwards[d].level == claimedLevels[e])
 					{
 						isGet[d] = false;
 						break;
@@ -251,11 +251,11 @@ public class LogicController : MonoBehaviour
 			// One claimable reward is enough to start the hint animation, so the scan stops there.
 			if (isGet[d])
 			{
-				c = true;
+				hasClaimable = true;
 				break;
 			}
 		}
-		if (c)
+		if (hasClaimable)
 		{
 			starNum.GetComponent<Animator>().enabled = true;
 			starNum.GetComponent<Animator>().Play("tipstaraward");
