@@ -276,15 +276,15 @@ public class LogicController : MonoBehaviour
 	/// </summary>
 	List<int> jsonToList(string str)
 	{
-		List<int> temp = new List<int>();
+		List<int> values = new List<int>();
 		string[] strs = str.Replace("[", string.Empty).Replace("]", string.Empty).Split(',');
-		int num;
+		int value;
 		for (int i = 0; i < strs.Length; i++)
 		{
-			if (int.TryParse(strs[i], out num))
-				temp.Add(num);
+			if (int.TryParse(strs[i], out value))
+				values.Add(value);
 		}
-		return temp;
+		return values;
 	}
 
 	private void showMap()
