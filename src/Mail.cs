@@ -50,7 +50,7 @@ public class Mail : MonoBehaviour
         // other way.
         EventDispatcher.Instance().addEventListener(ModuleEvent.NETDISCONNECTED,new EventDispatcher.EventCallback(OnConnectError));
         EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST, new EventDispatcher.EventCallback(OnMailListReciever));
-		EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOpareteReciever));
+		EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOperateReciever));
         // Passing false serves the cached list when MailModel already has one, and only asks the
         // server when no list has been loaded yet.
         MailModel.getMailList(false);
@@ -471,7 +471,7 @@ public class Mail : MonoBehaviour
 	/// MailModel has already removed these mails from its own list; this panel's copy keeps them
 	/// and updates their status for display.
 	/// </summary>
-	private void OnMailOpareteReciever(EventBase e){
+	private void OnMailOperateReciever(EventBase e){
 		MainController.instObj.CompleteUploadData();
 		CMD_RES_106.CMD_RES_106 rsp = (CMD_RES_106.CMD_RES_106)e.eventValue;
 		for(int i = 0;i < rsp.mailReulst.Count;i++){
@@ -621,7 +621,7 @@ public class Mail : MonoBehaviour
     {
         EventDispatcher.Instance().removeEventListener(ModuleEvent.NETDISCONNECTED, new EventDispatcher.EventCallback(OnConnectError));
         EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_LIST, new EventDispatcher.EventCallback(OnMailListReciever));
-        EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOpareteReciever));
+        EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOperateReciever));
     }
 
     public void closeFun()
@@ -629,6 +629,6 @@ public class Mail : MonoBehaviour
         DestroyObject(transform.parent.gameObject);
         EventDispatcher.Instance().removeEventListener(ModuleEvent.NETDISCONNECTED, new EventDispatcher.EventCallback(OnConnectError));
         EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_LIST, new EventDispatcher.EventCallback(OnMailListReciever));
-		EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOpareteReciever));
+		EventDispatcher.Instance().removeEventListener(ModuleEvent.MAIL_OPERATE, new EventDispatcher.EventCallback(OnMailOperateReciever));
     }
 }
