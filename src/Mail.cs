@@ -277,13 +277,13 @@ public class Mail : MonoBehaviour
                     m.transform.Find("headIcon").GetComponent<UISprite>().spriteName = info.senderIcon;
                 }
                 GameObject btn_agree = m.transform.Find("btn_agree").gameObject;
-                GameObject btn_ingore = m.transform.Find("btn_ignore").gameObject;
+                GameObject btn_ignore = m.transform.Find("btn_ignore").gameObject;
                 GameObject operate = m.transform.Find("operate").gameObject;
                 btn_agree.SetActive(false);
-                btn_ingore.SetActive(false);
+                btn_ignore.SetActive(false);
                 Transform txt_agree = m.transform.Find("operate");
-                Transform txt_ingore = m.transform.Find("Ignore");
-                SetMailItemButtonStatus(btn_agree, btn_ingore, txt_agree, txt_ingore, info);
+                Transform txt_ignore = m.transform.Find("Ignore");
+                SetMailItemButtonStatus(btn_agree, btn_ignore, txt_agree, txt_ignore, info);
             }
         }
     }
@@ -321,10 +321,10 @@ public class Mail : MonoBehaviour
                         m.transform.Find("headIcon").GetComponent<UISprite>().spriteName = info.senderIcon;
                     }
                     GameObject btn_agree = m.transform.Find("btn_agree").gameObject;
-                    GameObject btn_ingore = m.transform.Find("btn_ignore").gameObject;
+                    GameObject btn_ignore = m.transform.Find("btn_ignore").gameObject;
                     Transform txt_agree = m.transform.Find("operate");
-                    Transform txt_ingore = m.transform.Find("Ignore");
-                    SetMailItemButtonStatus(btn_agree, btn_ingore, txt_agree, txt_ingore, info);
+                    Transform txt_ignore = m.transform.Find("Ignore");
+                    SetMailItemButtonStatus(btn_agree, btn_ignore, txt_agree, txt_ignore, info);
 				}else if(info.type == 21){
 					GameObject m = ResourceManager.inst.InstantiatePrefab("gui/GiftItemRecieve",hasGiftPanel.transform);
                     m.transform.localPosition = new Vector3(0, -i * 187);
@@ -411,10 +411,10 @@ public class Mail : MonoBehaviour
                     m.transform.Find("headIcon").GetComponent<UISprite>().spriteName = info.senderIcon;
                 }
                 GameObject btn_agree = m.transform.Find("btn_agree").gameObject;
-                GameObject btn_ingore = m.transform.Find("btn_ignore").gameObject;
+                GameObject btn_ignore = m.transform.Find("btn_ignore").gameObject;
                 Transform txt_agree = m.transform.Find("operate");
-                Transform txt_ingore = m.transform.Find("Ignore");
-                SetMailItemButtonStatus(btn_agree, btn_ingore, txt_agree, txt_ingore, info);
+                Transform txt_ignore = m.transform.Find("Ignore");
+                SetMailItemButtonStatus(btn_agree, btn_ignore, txt_agree, txt_ignore, info);
             }
         }
     }
@@ -424,29 +424,29 @@ public class Mail : MonoBehaviour
     /// status shows both buttons. When a label is missing, that status falls through to the
     /// buttons.
     /// </summary>
-    private void SetMailItemButtonStatus(GameObject btn_agree, GameObject btn_ingore, Transform txt_agree,Transform txt_ingore, RoleMailInfo info)
+    private void SetMailItemButtonStatus(GameObject btn_agree, GameObject btn_ignore, Transform txt_agree,Transform txt_ignore, RoleMailInfo info)
     {
         btn_agree.SetActive(false);
-        btn_ingore.SetActive(false);
+        btn_ignore.SetActive(false);
         if (txt_agree != null)
         {
             txt_agree.gameObject.SetActive(false);
         }
-        if (txt_ingore != null)
+        if (txt_ignore != null)
         {
-            txt_ingore.gameObject.SetActive(false);
+            txt_ignore.gameObject.SetActive(false);
         }
         if (info.status == 1 && txt_agree != null)
         {
             txt_agree.gameObject.SetActive(true);
         }
-        else if (info.status == 2 && txt_ingore != null)
+        else if (info.status == 2 && txt_ignore != null)
         {
-            txt_ingore.gameObject.SetActive(true);
+            txt_ignore.gameObject.SetActive(true);
         }else
         {
             btn_agree.SetActive(true);
-            btn_ingore.SetActive(true);
+            btn_ignore.SetActive(true);
             UIEventListener.Get(btn_agree).onClick = delegate(GameObject button) {
                 // Accepting a friend request is blocked at 50 friends, with notice 21 showing the
                 // cap; the limit applies only while the friend tab is selected.
@@ -459,7 +459,7 @@ public class Mail : MonoBehaviour
                     MailModel.OperateMail(3, info);
                 }
             };
-            UIEventListener.Get(btn_ingore).onClick = delegate(GameObject button) {
+            UIEventListener.Get(btn_ignore).onClick = delegate(GameObject button) {
                 MainController.instObj.StartUploadData(StringTable.inst.getString(20));
                 operate = 4;
                 MailModel.OperateMail(4, info);
