@@ -171,27 +171,27 @@ public class Sign : MonoBehaviour {
 		List<RewardData> list = SignConfig.getData(index);
 		for(int j=0;j<list.Count;j++)
 		{
-			RewardData temData = list[j];
+			RewardData reward = list[j];
 			// Types 21, 22 and 23 are currency and energy; every other type is treated as an item
 			// ID.
-			if(temData.type == 21)
+			if(reward.type == 21)
 			{
 				//获得金币
-				SqliteManager.Instance.UpdateUserMoney((int)UserModel.money+temData.num,(int)UserStarProp.SIGN_MONEY);
+				SqliteManager.Instance.UpdateUserMoney((int)UserModel.money+reward.num,(int)UserStarProp.SIGN_MONEY);
 			}
-			else if(temData.type == 23)
+			else if(reward.type == 23)
 			{
 				//获得体力
-				SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy+temData.num,(int)UserStarProp.ADD_ENERGY);
+				SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy+reward.num,(int)UserStarProp.ADD_ENERGY);
 			}
-			else if(temData.type == 22)
+			else if(reward.type == 22)
 			{
 				//钻石
-				SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb+temData.num,(int)UserStarProp.SIGN_RMB,string.Empty);
+				SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb+reward.num,(int)UserStarProp.SIGN_RMB,string.Empty);
 			}
 			else
 			{
-				ItemManager.addItem(temData.type,temData.num,(int)ItemDefine.ItemSource.IS_SIGN,(ulong)index);
+				ItemManager.addItem(reward.type,reward.num,(int)ItemDefine.ItemSource.IS_SIGN,(ulong)index);
 			}
 		}
 		
@@ -381,11 +381,11 @@ public class Sign : MonoBehaviour {
 				for(int j=0;j<list.Count;j++){
 					GameObject card = ResourceManager.inst.InstantiatePrefab("gui/RewardItem",tipsPanel.transform);
 					card.transform.localPosition = new Vector3(0,-j*55);
-					RewardData temData = (RewardData)list[j];
+					RewardData reward = list[j];
 					GameObject card_icon = card.transform.Find("icon").gameObject;
-					card_icon.GetComponent<UISprite>().spriteName = ItemDataManager.getData(temData.type).png;
+					card_icon.GetComponent<UISprite>().spriteName = ItemDataManager.getData(reward.type).png;
 					GameObject card_num = card.transform.Find("txt_num").gameObject;
-					card_num.GetComponent<UILabel>().text = "x"+temData.num;
+					card_num.GetComponent<UILabel>().text = "x"+reward.num;
 				}
 				// Height is 80 plus 55 per reward row plus 15; two rewards give 205.
 				int height = 80+list.Count*55+15;
