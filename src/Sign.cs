@@ -239,11 +239,10 @@ public class Sign : MonoBehaviour {
 	/// </summary>
 	void UpdateCloseButton()
 	{
-		AppParams par=GetComponent<AppParams>();
-		SignParam pa=(SignParam)par.param;
-		if(pa!=null)
+		SignParam signParam=(SignParam)GetComponent<AppParams>().param;
+		if(signParam!=null)
 		{
-			btn_close.SetActive(!pa.isAuto);
+			btn_close.SetActive(!signParam.isAuto);
 		}
 		else {
 			btn_close.SetActive(true);		
