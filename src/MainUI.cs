@@ -15,9 +15,9 @@ public class MainUI : MonoBehaviour
 		{
 			Assets.Scripts.com.tortaren.app.guide.GuideController.ShowOtherGuideStep(8, 1, btn_sign.transform.localPosition, 120, 120);
 			// The step instance is named by its path; it is missing when scene 8 was skipped.
-			GameObject noeContainer = GameObject.Find("gui/guide/stage8-1");
-			if (noeContainer != null)
-				UIEventListener.Get(noeContainer).onClick = new UIEventListener.VoidDelegate(OnDaySign);
+			GameObject guideStep = GameObject.Find("gui/guide/stage8-1");
+			if (guideStep != null)
+				UIEventListener.Get(guideStep).onClick = new UIEventListener.VoidDelegate(OnDaySign);
 		}
         // Sign-in stays hidden below level 8.
         if ((int)UserModel.level < 8)
