@@ -117,10 +117,10 @@ public class MainWorldController : MonoBehaviour
 	{
 		// OpenWorldID is the number of the newly opened map, so its item sits at index OpenWorldID
 		// - 1.
-		GameObject obj = this.mapItems[(int)UserModel.OpenWorldID - 1];
-		obj.transform.Find("caimask").gameObject.SetActive(false);
-		obj.transform.Find("panel").Find("unlockmap").gameObject.SetActive(true);
-		obj.transform.Find("panel").Find("unlockmap").GetComponent<Animator>().Play("maplock2");
+		GameObject mapItem = this.mapItems[(int)UserModel.OpenWorldID - 1];
+		mapItem.transform.Find("caimask").gameObject.SetActive(false);
+		mapItem.transform.Find("panel").Find("unlockmap").gameObject.SetActive(true);
+		mapItem.transform.Find("panel").Find("unlockmap").GetComponent<Animator>().Play("maplock2");
 	}
 
 	private void initMap()
@@ -136,23 +136,23 @@ public class MainWorldController : MonoBehaviour
 		this.mapItems.Clear();
 		for (int j = 0; j < this.maps.Count; j++)
 		{
-			GameObject gameObject = ResourceManager.inst.InstantiatePrefab("gui/checkpoint01", this.pageGrid.transform, null);
-			gameObject.transform.Find("cai").GetComponent<UISprite>().spriteName = this.maps[j].food;
-			gameObject.transform.Find("place").GetComponent<UILabel>().text = this.maps[j].name;
+			GameObject mapItem = ResourceManager.inst.InstantiatePrefab("gui/checkpoint01", this.pageGrid.transform, null);
+			mapItem.transform.Find("cai").GetComponent<UISprite>().spriteName = this.maps[j].food;
+			mapItem.transform.Find("place").GetComponent<UILabel>().text = this.maps[j].name;
 			// Items at index OpenWorldID and above are locked and show the mask.
-			gameObject.transform.Find("caimask").gameObject.SetActive((int)UserModel.OpenWorldID <= j);
-			gameObject.transform.Find("caimask").GetComponent<UISprite>().spriteName = this.maps[j].food;
-			gameObject.transform.Find("panel").Find("unlockmap").gameObject.SetActive((int)UserModel.OpenWorldID <= j);
+			mapItem.transform.Find("caimask").gameObject.SetActive((int)UserModel.OpenWorldID <= j);
+			mapItem.transform.Find("caimask").GetComponent<UISprite>().spriteName = this.maps[j].food;
+			mapItem.transform.Find("panel").Find("unlockmap").gameObject.SetActive((int)UserModel.OpenWorldID <= j);
 			// The hint hand appears only on the second map and only when it can be unlocked.
 			if (j == 1 && WorldMapDataManager.CanUnlock(j + 1))
 			{
-				gameObject.transform.Find("hand").gameObject.SetActive(true);
+				mapItem.transform.Find("hand").gameObject.SetActive(true);
 			}
 			else
 			{
-				gameObject.transform.Find("hand").gameObject.SetActive(false);
+				mapItem.transform.Find("hand").gameObject.SetActive(false);
 			}
-			this.mapItems.Add(gameObject);
+			this.mapItems.Add(mapItem);
 		}
 		this.pageGrid.GetComponent<UIGrid>().Reposition();
 		// When the next map can be unlocked, centers on it and selects it; a true param on the
@@ -165,8 +165,8 @@ public class MainWorldController : MonoBehaviour
 			}
 			this.pageGrid.GetComponent<UICenterOnChild>().CenterOn(this.mapItems[(int)UserModel.OpenWorldID].transform);
 			UserModel.currentWorldMap = (int)UserModel.OpenWorldID + 1;
-			object obj = base.GetComponent<AppParams>().param;
-			if (obj != null && (bool)obj)
+			object param = base.GetComponent<AppParams>().param;
+			if (param != null && (bool)param)
 			{
 				this.OnStartClick(null);
 			}
@@ -231,13 +231,13 @@ public class MainWorldController : MonoBehaviour
 	{
 		// After a drag, keeps the current map if its picture is still visible, or else selects the
 		// first visible one.
-		UISprite component = this.pageGrid.transform.GetChild((int)UserModel.currentWorldMap - 1).Find("cai").GetComponent<UISprite>();
-		if (!this.pagePanel.GetComponent<UIPanel>().IsVisible(component))
+		UISprite picture = this.pageGrid.transform.GetChild((int)UserModel.currentWorldMap - 1).Find("cai").GetComponent<UISprite>();
+		if (!this.pagePanel.GetComponent<UIPanel>().IsVisible(picture))
 		{
 			for (int i = 0; i < this.pageGrid.transform.childCount; i++)
 			{
-				component = this.pageGrid.transform.GetChild(i).Find("cai").GetComponent<UISprite>();
-				if (this.pagePanel.GetComponent<UIPanel>().IsVisible(component))
+				picture = this.pageGrid.transform.GetChild(i).Find("cai").GetComponent<UISprite>();
+				if (this.pagePanel.GetComponent<UIPanel>().IsVisible(picture))
 				{
 					UserModel.currentWorldMap = i + 1;
 					break;
