@@ -23,7 +23,7 @@ public class WorldUnlock : MonoBehaviour {
         WorldMapData data =WorldMapDataManager.GetData(UserModel.OpenWorldID);
         int all = WorldMapDataManager.GetAllGetStar();
         int need = data.unlockstar;
-        int my= (UserModel.level - 1)*3;
+        int maxStars= (UserModel.level - 1)*3;
         txt_needStar.GetComponent<UILabel>().text = "获得" + need + "颗星星";
         txt_star.GetComponent<UILabel>().text = all + "/" + need;
         float width = star_bar.GetComponent<UISprite>().width;
@@ -32,7 +32,7 @@ public class WorldUnlock : MonoBehaviour {
         Vector3 pos = new Vector3(width * _starPer - width, star_bar.transform.localPosition.y, 0);
         star_bar.transform.localPosition = pos;
 
-        if (all >= my)
+        if (all >= maxStars)
         {
             btn_getMoreStar.transform.Find("b2").GetComponent<UISprite>().spriteName = "button_big5";
             BoxCollider c = btn_getMoreStar.GetComponent<BoxCollider>();
@@ -128,10 +128,10 @@ public class WorldUnlock : MonoBehaviour {
         int minStar=1000;
         for (int i = 1; i <= UserModel.OpenWorldID; i++)
         {
-            int get = WorldMapDataManager.GetStarByWorldMap(i);
-            if (get < minStar)
+            int stars = WorldMapDataManager.GetStarByWorldMap(i);
+            if (stars < minStar)
             {
-                minStar = get;
+                minStar = stars;
                 UserModel.currentWorldMap = i;
             }
         }
