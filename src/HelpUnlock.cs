@@ -43,9 +43,8 @@ public class HelpUnlock : MonoBehaviour {
 	}
 
 	void OnHeadClick(GameObject btn){
-		string name = btn.name;
-		string[] str = name.Split('_');
-		int index = int.Parse(str[1]);
+		string[] nameParts = btn.name.Split('_');
+		int index = int.Parse(nameParts[1]);
 		if(btn.transform.Find("selected").gameObject.activeSelf){
 			btn.transform.Find("selected").gameObject.SetActive(false);
 			mSelectHead[index] = false;
