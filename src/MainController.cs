@@ -217,15 +217,15 @@ public class MainController : MonoBehaviour
 	/// <summary>
 	/// Chooses the level; an unknown level number sets SceneID to -1 and opens nothing.
 	/// </summary>
-	public void StartClick(int num)
+	public void StartClick(int level)
 	{
 		isPosChanged = true;
-		if (mapIDs.ContainsKey(num))
+		if (mapIDs.ContainsKey(level))
 		{
 			// Cleared before the Lua call because that call fills the list again through
 			// SetMapGoal.
 			goalList.Clear();
-			mapIDs.TryGetValue(num, out SceneID);
+			mapIDs.TryGetValue(level, out SceneID);
 			GameStart.lual.GetFunction("getMapGoal").Call(SceneID);
 			CacheGUI.inst.OpenLevel(null);
 		}
@@ -264,10 +264,10 @@ public class MainController : MonoBehaviour
         loadingObject = null;
 	}
 
-	public static void SetMapID(int num, int mapID)
+	public static void SetMapID(int level, int mapID)
 	{
-		mapIDs.Add(num, mapID);
-		mapLevels.Add(mapID, num);
+		mapIDs.Add(level, mapID);
+		mapLevels.Add(mapID, level);
 	}
 
 	/// <summary>
