@@ -350,9 +350,9 @@ public class LogicController : MonoBehaviour
 	{
 		WorldMapData wmd = WorldMapDataManager.GetData((int)UserModel.currentWorldMap);
 		// Fraction of stars earned out of three per stage, e.g. 30 stars over 20 stages gives 0.5.
-		double count = Convert.ToDouble(Convert.ToDouble(WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)) / Convert.ToDouble((wmd.last - wmd.first + 1) * 3));
+		double starShare = Convert.ToDouble(Convert.ToDouble(WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)) / Convert.ToDouble((wmd.last - wmd.first + 1) * 3));
 		// Bar slides from -97 (empty) to 0 (full); 0.5 gives -48.
-		int bar = (int)((count - 1) * 97);
+		int bar = (int)((starShare - 1) * 97);
 		if (bar < -97)
 		{
 			bar = -97;
