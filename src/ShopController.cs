@@ -95,7 +95,6 @@ public class ShopController : MonoBehaviour
 		}
 	}
 
-	#region wq
 	void onDragSrollView(Vector2 delta)
 	{
 		UIScrollView sv = scrollView.GetComponent<UIDragScrollView>().scrollView;
@@ -120,7 +119,6 @@ public class ShopController : MonoBehaviour
 			scrollView.GetComponent<UIDragScrollView>().scrollView.Press(true);
 		}
 	}
-	#endregion
 
 	void OnDestroy()
 	{
