@@ -81,7 +81,7 @@ public class ShopController : MonoBehaviour
 
 		UIEventListener.Get(scrollView).onDrag = delegate(GameObject button, Vector2 delta)
 		{
-			onDragSrollView(delta);
+			onDragScrollView(delta);
 		};
 
 		EventDispatcher.Instance().addEventListener(ModuleEvent.PLAYER_CHANGE, playerChange);
@@ -95,7 +95,7 @@ public class ShopController : MonoBehaviour
 		}
 	}
 
-	void onDragSrollView(Vector2 delta)
+	void onDragScrollView(Vector2 delta)
 	{
 		UIScrollView sv = scrollView.GetComponent<UIDragScrollView>().scrollView;
 		if (sv != null && sv.getShouldMove() == false)
@@ -106,11 +106,11 @@ public class ShopController : MonoBehaviour
 		{
 			if (Math.Abs(delta.x) > Math.Abs(delta.y))
 			{
-				changeScorllView("horizontal");
+				changeScrollView("horizontal");
 			}
 			else
 			{
-				changeScorllView("vertical");
+				changeScrollView("vertical");
 			}
 		}
 
@@ -267,7 +267,7 @@ public class ShopController : MonoBehaviour
 		}
 	}
 	
-	 void changeScorllView(string direction)
+	 void changeScrollView(string direction)
 	{
 		isDrag = true;
 		UIScrollView sv = null;
@@ -379,7 +379,7 @@ public class ShopController : MonoBehaviour
 
             UIEventListener.Get(item).onDrag = delegate(GameObject button, Vector2 delta)
             {
-                onDragSrollView(delta);
+                onDragScrollView(delta);
             };
         }
         content.gameObject.GetComponent<UIGrid>().Reposition();
@@ -465,7 +465,7 @@ public class ShopController : MonoBehaviour
 
 				UIEventListener.Get(fItem.gameObject).onDrag = delegate(GameObject button, Vector2 delta)
 				{
-					onDragSrollView(delta);
+					onDragScrollView(delta);
 				};
 				
 				num1++;
@@ -559,7 +559,7 @@ public class ShopController : MonoBehaviour
 
             UIEventListener.Get(buyButton).onDrag = delegate(GameObject button, Vector2 delta)
             {
-                onDragSrollView(delta);
+                onDragScrollView(delta);
             };
 		}
 
@@ -703,7 +703,7 @@ public class ShopController : MonoBehaviour
 
             UIEventListener.Get(buyButton).onDrag = delegate(GameObject button, Vector2 delta)
             {
-                onDragSrollView(delta);
+                onDragScrollView(delta);
             };
 		}
 		content.gameObject.GetComponent<UIGrid>().Reposition();
