@@ -344,8 +344,8 @@ public class ShopController : MonoBehaviour
     void initHot()
     {
         Transform content = contents[SHOP_TAB_HOT].transform.Find("grid");
-        int num = content.childCount;
-        for (int i = 0; i < num; i++)
+        int childCount = content.childCount;
+        for (int i = 0; i < childCount; i++)
         {
             DestroyImmediate(content.GetChild(0).gameObject);
         }
@@ -393,16 +393,16 @@ public class ShopController : MonoBehaviour
 	void initTool()
 	{
 		Transform content = contents[SHOP_TAB_NORMAL].transform.Find("grid");
-		int num = content.childCount;
-		for (int i = 0; i < num; i++)
+		int childCount = content.childCount;
+		for (int i = 0; i < childCount; i++)
 		{
 			DestroyImmediate(content.GetChild(0).gameObject);
 		}
 		
 		int index = 0;
 		toolButtons.Clear();
-        int con = (int)Math.Ceiling((double)shopItemData.Count / ITEM_NUM);
-		for (int i = 0; i < con; i++)
+        int rowCount = (int)Math.Ceiling((double)shopItemData.Count / ITEM_NUM);
+		for (int i = 0; i < rowCount; i++)
 		{
             GameObject item = ResourceManager.inst.InstantiatePrefab("gui/ShopProp", content, null);
 			for (int t = 0; t < ITEM_NUM; t++)
@@ -411,12 +411,12 @@ public class ShopController : MonoBehaviour
 				item.transform.Find("item" +t).gameObject.SetActive(false);
                 
 			}
-			int num1 = 0;
+			int slot = 0;
 			for (int j = index; j < shopItemData.Count; j++)
 			{
 				index = j;
 				
-				Transform fItem = item.transform.Find("item" + num1);
+				Transform fItem = item.transform.Find("item" + slot);
 				if (fItem == null)
 				{
 					break;
@@ -468,7 +468,7 @@ public class ShopController : MonoBehaviour
 					onDragScrollView(delta);
 				};
 				
-				num1++;
+				slot++;
 			}
 		}
 		
@@ -483,8 +483,8 @@ public class ShopController : MonoBehaviour
 	void initRmb()
 	{
 		Transform content = contents[SHOP_TAB_RMB].transform.Find("grid");
-		int num = content.childCount;
-		for (int i = 0; i < num; i++)
+		int childCount = content.childCount;
+		for (int i = 0; i < childCount; i++)
 		{
 			DestroyImmediate(content.GetChild(0).gameObject);
 		}
@@ -663,8 +663,8 @@ public class ShopController : MonoBehaviour
 	void initMoney()
 	{
 		Transform content = contents[SHOP_TAB_MONEY].transform.Find("grid");
-		int num = content.childCount;
-		for (int i = 0; i < num; i++)
+		int childCount = content.childCount;
+		for (int i = 0; i < childCount; i++)
 		{
 			DestroyImmediate(content.GetChild(0).gameObject);
 		}
