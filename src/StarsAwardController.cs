@@ -21,8 +21,8 @@ public class StarsAwardController : MonoBehaviour
     {
         nowAwards = new List<Starsaward>();
         awardPrefabs = new List<GameObject>();
-		pagePanel.GetComponent<UIScrollView>().onMomentumMove = moveScrollVew;
-		pagePanel.GetComponent<UIScrollView>().onStoppedMoving = moveScrollVew;
+		pagePanel.GetComponent<UIScrollView>().onMomentumMove = moveScrollView;
+		pagePanel.GetComponent<UIScrollView>().onStoppedMoving = moveScrollView;
         pageIcons = new List<UISprite>();
         updateaward();
         EventDispatcher.Instance().addEventListener(ModuleEvent.PLAYER_CHANGE, onAwardChange);
@@ -115,7 +115,7 @@ public class StarsAwardController : MonoBehaviour
         DestroyObject(gameObject);
     }
 
-	void moveScrollVew()
+	void moveScrollView()
 	{
         // Clamps the page to the child count so the lookup stays in range after the grid shrinks;
         // an empty grid would still give index -1.
