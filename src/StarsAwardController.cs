@@ -43,12 +43,12 @@ public class StarsAwardController : MonoBehaviour
         List<int> levels = new List<int>();
         // Parses the per-map record of claimed awards stored as JSON, keyed by the world map id as
         // a string.
-        JSONNode obj = JSONNode.Parse(UserModel.starAward);
-        if (obj != null)
+        JSONNode awardJson = JSONNode.Parse(UserModel.starAward);
+        if (awardJson != null)
         {
             // The key's value is a JSON array written as text; jsonToList strips the brackets and
             // keeps the parts that parse as ints.
-            levels = jsonToList(obj[UserModel.currentWorldMap.ToString()].ToString());
+            levels = jsonToList(awardJson[UserModel.currentWorldMap.ToString()].ToString());
         }
         for (int i = 0; i < nowAwards.Count; i++)
         {
@@ -100,10 +100,10 @@ public class StarsAwardController : MonoBehaviour
         string[] strs = str.Replace("[", string.Empty).Replace("]", string.Empty).Split(',');
         for (int i = 0; i < strs.Length; i++)
         {
-            int temp;
-            if (int.TryParse(strs[i], out temp))
+            int value;
+            if (int.TryParse(strs[i], out value))
             {
-                res.Add(temp);
+                res.Add(value);
             }
         }
         return res;
@@ -120,15 +120,15 @@ public class StarsAwardController : MonoBehaviour
         // Clamps the page to the child count so the lookup stays in range after the grid shrinks;
         // an empty grid would still give index -1.
         if (currPage > pageGrid.transform.childCount) currPage = pageGrid.transform.childCount;
-        UISprite tmp = pageGrid.transform.GetChild(currPage - 1).Find("b2").GetComponent<UISprite>();
+        UISprite pageButton = pageGrid.transform.GetChild(currPage - 1).Find("b2").GetComponent<UISprite>();
 		// If the tracked page's button is off screen, the first visible child becomes the current
 		// page. If none is visible, the page stays as it was.
-		if (!pagePanel.GetComponent<UIPanel>().IsVisible(tmp))
+		if (!pagePanel.GetComponent<UIPanel>().IsVisible(pageButton))
 		{
 			for (int i = 0; i < pageGrid.transform.childCount; i++)
 			{
-                tmp = pageGrid.transform.GetChild(i).Find("b2").GetComponent<UISprite>();
-				if (pagePanel.GetComponent<UIPanel>().IsVisible(tmp))
+                pageButton = pageGrid.transform.GetChild(i).Find("b2").GetComponent<UISprite>();
+				if (pagePanel.GetComponent<UIPanel>().IsVisible(pageButton))
 				{
                     currPage = i + 1;
 					break;
@@ -204,22 +204,22 @@ public class StarsAwardController : MonoBehaviour
                     // Disables the button right away so a second tap cannot grant the same reward
                     // twice before the list refreshes.
                     button.GetComponent<UIButton>().isEnabled = false;
-                    JSONNode obj = JSONNode.Parse(UserModel.starAward);
+                    JSONNode awardJson = JSONNode.Parse(UserModel.starAward);
                     // A missing or unparsable record starts as an empty object.
-                    if (obj == null) obj = JSONNode.Parse("{}");
+                    if (awardJson == null) awardJson = JSONNode.Parse("{}");
                     // An empty string means this map has no entry yet, so an empty array is added
                     // before appending to it.
-                    if (obj[UserModel.currentWorldMap.ToString()].ToString() == string.Empty)
+                    if (awardJson[UserModel.currentWorldMap.ToString()].ToString() == string.Empty)
                     {
-                        obj.Add(UserModel.currentWorldMap.ToString(), JSONNode.Parse("[]"));
+                        awardJson.Add(UserModel.currentWorldMap.ToString(), JSONNode.Parse("[]"));
                     }
                     // Re-parses after Add; the array added above stays a real array that the
                     // following Add can append to.
-                    obj = JSONNode.Parse(obj.ToString());
+                    awardJson = JSONNode.Parse(awardJson.ToString());
                     // Stores the award's level as a bare number, which updateButton compares with
                     // Starsaward.level.
-                    obj[UserModel.currentWorldMap.ToString()].Add(JSONNode.Parse(nowAwards[index].level.ToString()));
-                    SqliteManager.Instance.UpdateUserStarAward(obj.ToString());
+                    awardJson[UserModel.currentWorldMap.ToString()].Add(JSONNode.Parse(nowAwards[index].level.ToString()));
+                    SqliteManager.Instance.UpdateUserStarAward(awardJson.ToString());
                     StarLog sl = new StarLog();
                     sl.sceneID = (int)UserModel.currentWorldMap;
                     sl.level = nowAwards[index].level;
