@@ -148,8 +148,8 @@ public class StartBattleController : MonoBehaviour
         }
         else if (goalType == GOALTYPE.G_TYPE_ORDERS)
         {
-            // A single goal of type 61 (TYPE_ICE) gets its own clear-all-ice title.
-            if (MainController.goalList.Count == 1 && MainController.goalList[0].type == 61)
+            // A single ice goal (TYPE_ICE) gets its own clear-all-ice title.
+            if (MainController.goalList.Count == 1 && MainController.goalList[0].type == TYPE_ICE)
             {
                 label.text = "消除所有冰块";
             }
@@ -348,7 +348,7 @@ public class StartBattleController : MonoBehaviour
                         if (!mSelectItem[idx]) {
                             rmbNums[idx].GetComponent<UILabel>().text = "本次免费";
                         }
-                        itemctrl.GetComponent<UIPanel>().depth = TYPE_MEAT;
+                        itemctrl.GetComponent<UIPanel>().depth = 11;
                         UIPanel startPanel = buttonStart.GetComponent<UIPanel>();
                         startPanel.depth = 100;
                         Vector3 guideScal = new Vector3(buttonStart.transform.localPosition.x, buttonStart.transform.localPosition.y + 20, 0);
@@ -388,7 +388,7 @@ public class StartBattleController : MonoBehaviour
     public static void ShowGuideHand(GameObject target, Vector3 handScale)
     {
         GameObject hand = ResourceManager.inst.InstantiatePrefab("gui/arrow", target.transform.parent);
-        hand.GetComponent<UIPanel>().depth = TYPE_MEAT;
+        hand.GetComponent<UIPanel>().depth = 11;
         hand.GetComponent<UIPanel>().sortingOrder = 7;
 		hand.transform.localPosition = new Vector3(target.transform.localPosition.x + 57f, target.transform.localPosition.y - 40f);
         hand.transform.localScale = handScale;
