@@ -232,18 +232,18 @@ public class StartBattleController : MonoBehaviour
             // animation.
             if (useItemIcon == string.Empty || useItemIcon == null) continue;
             Transform useItem = _UseItems[i];
-            List<GameObject> tmp = new List<GameObject>();
+            List<GameObject> oldChildren = new List<GameObject>();
             // Keeps the lock overlay while clearing the old booster instance from the slot.
             for (int j = 0; j < useItem.childCount; j++)
             {
                 if (useItem.GetChild(j).name != "itemlock")
                 {
-                    tmp.Add(useItem.GetChild(j).gameObject);
+                    oldChildren.Add(useItem.GetChild(j).gameObject);
                 }
             }
-            for (int j = 0; j < tmp.Count; j++)
+            for (int j = 0; j < oldChildren.Count; j++)
             {
-                DestroyObject(tmp[j]);
+                DestroyObject(oldChildren[j]);
             }
 
             GameObject itemctrl = ResourceManager.inst.InstantiatePrefab(useItemIcon, useItem);
@@ -351,8 +351,8 @@ public class StartBattleController : MonoBehaviour
                         itemctrl.GetComponent<UIPanel>().depth = 11;
                         UIPanel startPanel = buttonStart.GetComponent<UIPanel>();
                         startPanel.depth = 100;
-                        Vector3 guideScal = new Vector3(buttonStart.transform.localPosition.x, buttonStart.transform.localPosition.y + 20, 0);
-                        GuideController.ShowOtherGuideStep(mapID, 2, guideScal, 380, 150);
+                        Vector3 guidePos = new Vector3(buttonStart.transform.localPosition.x, buttonStart.transform.localPosition.y + 20, 0);
+                        GuideController.ShowOtherGuideStep(mapID, 2, guidePos, 380, 150);
                         return;
                     }
                 }
@@ -366,8 +366,8 @@ public class StartBattleController : MonoBehaviour
                 if (i == 0 && mapID == 9 || (i == 1 && (mapID == TYPE_MEAT || mapID == TYPE_WOOD) || i == 2 && mapID == 23)) {
                     rmbNums[i].GetComponent<UILabel>().text = "本次免费";
                     itemctrl.GetComponent<UIPanel>().depth = 100;
-                    Vector3 guideScal = new Vector3(useItem.transform.localPosition.x, useItem.transform.localPosition.y, 0);
-                    GuideController.ShowOtherGuideStep(mapID, 1, guideScal, 220, 220);
+                    Vector3 guidePos = new Vector3(useItem.transform.localPosition.x, useItem.transform.localPosition.y, 0);
+                    GuideController.ShowOtherGuideStep(mapID, 1, guidePos, 220, 220);
                 }
             }
 
@@ -458,14 +458,14 @@ public class StartBattleController : MonoBehaviour
                 }
                 else
                 {
-                    string tmpname = FriendManager.GetFriendByID(allRanks[i].roleID).roleName;
-                    if (tmpname.Length <= 4)
+                    string friendName = FriendManager.GetFriendByID(allRanks[i].roleID).roleName;
+                    if (friendName.Length <= 4)
                     {
-                        name = tmpname;
+                        name = friendName;
                     }
                     else
                     {
-                        name = tmpname.Substring(0, 3) + "...";
+                        name = friendName.Substring(0, 3) + "...";
                     }
                     rankPre.transform.Find("name").GetComponent<UILabel>().text = name;
                     if (FriendManager.GetFriendByID(allRanks[i].roleID).roleResource != string.Empty)
