@@ -410,17 +410,17 @@ public class EnergyController : MonoBehaviour
     public static void GetFriendEnergy()
     {
         List<Friend> friends = FriendManager.GetFriends();
-        bool flag = false;
+        bool someAlreadyRequested = false;
         foreach(Friend friend in friends)
         {
             // 对方没有赠送
             if(friend.requestGift == 0) {
                 FriendManager.FriendSendEnergy(friend.roleID);
             } else {
-                flag = true;
+                someAlreadyRequested = true;
             }
         }
-        if(flag)
+        if(someAlreadyRequested)
         {   
             PopManager.showNotice("部分好友今天已请求过体力瓶了");
         }
