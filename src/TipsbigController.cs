@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class TipsbigController : MonoBehaviour {
-    static Transform praent;
+    static Transform parent;
 	public static int shopselectIndex=0;
 	public static string loadedLevelName;
 
@@ -10,7 +10,7 @@ public class TipsbigController : MonoBehaviour {
 	}
     public static void shopselect(int id, Transform p = null)
     {
-        praent = p;
+        parent = p;
 		switch (id) {
 		case 1:
 			shopselectIndex = ShopController.SHOP_TAB_MONEY;
@@ -26,9 +26,9 @@ public class TipsbigController : MonoBehaviour {
     public void OnBuyClick()
     {
         Destroy(this.gameObject);
-        if (praent != null && praent.name != "UI Root")
+        if (parent != null && parent.name != "UI Root")
         {
-            Destroy(praent.gameObject);
+            Destroy(parent.gameObject);
         }
 		loadedLevelName = Application.loadedLevelName;
 		if (loadedLevelName == "battle") {
