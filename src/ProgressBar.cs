@@ -16,7 +16,7 @@ public class ProgressBar : MonoBehaviour
             _currentProgress = value;
             bar.transform.localPosition =
 
-            new Vector3((int)_currentProgress * bar.GetComponent<UISprite>().width / 100, 0, 0);
+            new Vector3(_currentProgress * bar.GetComponent<UISprite>().width / 100, 0, 0);
         }
     }
 }
