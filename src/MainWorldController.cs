@@ -34,8 +34,8 @@ public class MainWorldController : MonoBehaviour
 		UIEventListener.Get(this.leftButton).onClick = new UIEventListener.VoidDelegate(this.OnLeftClick);
 		UIEventListener.Get(this.rightButton).onClick = new UIEventListener.VoidDelegate(this.OnRightClick);
 		UIEventListener.Get(this.configButton).onClick = new UIEventListener.VoidDelegate(this.OnConfigClick);
-		this.pagePanel.GetComponent<UIScrollView>().onMomentumMove = new UIScrollView.OnDragNotification(this.moveScrollVew);
-		this.pagePanel.GetComponent<UIScrollView>().onStoppedMoving = new UIScrollView.OnDragNotification(this.moveScrollVew);
+		this.pagePanel.GetComponent<UIScrollView>().onMomentumMove = new UIScrollView.OnDragNotification(this.moveScrollView);
+		this.pagePanel.GetComponent<UIScrollView>().onStoppedMoving = new UIScrollView.OnDragNotification(this.moveScrollView);
 		EventDispatcher.Instance().addEventListener(ModuleEvent.ON_WORLD_OPEN, new EventDispatcher.EventCallback(this.OnWorldOpen));
 	}
 
@@ -227,7 +227,7 @@ public class MainWorldController : MonoBehaviour
 		}
 	}
 
-	private void moveScrollVew()
+	private void moveScrollView()
 	{
 		// After a drag, keeps the current map if its picture is still visible, or else selects the
 		// first visible one.
